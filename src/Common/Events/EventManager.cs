@@ -1,0 +1,79 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+namespace Belmera.Common.Events
+{
+    /// <summary>
+    /// Type-keyed event dispatcher; events are queued so that events raised during a handler run
+    /// after it, in order.
+    /// </summary>
+    public class EventManager : ApplicationSingleton<EventManager>, IEventManager
+    {
+        public void AddEventListener<T>(Action<T> eventDelegate)
+            where T : BaseEvent
+        {
+            Type eventType = typeof(T);
+
+            if (!_delegates.ContainsKey(eventType)) 
+                _delegates.Add(eventType, null);
+
+            // Wraps the typed handler so it can be stored by event type; the wrapper is kept so
+            // the same one can later be removed.
+            _actions[eventDelegate] = y => eventDelegate(y as T);
+            _delegates[eventType] += _actions[eventDelegate];
+        }
+
+        public void RemoveEventListener<T>(Action<T> eventDelegate)
+            where T : BaseEvent
+        {
+            Type eventType = typeof(T);
+
+            if (!_delegates.ContainsKey(eventType)) return;
+            if (!_actions.ContainsKey(eventDelegate)) return;
+
+            _delegates[eventType] -= _actions[eventDelegate];
+        }
+
+        public void DispatchEvent(BaseEvent baseEvent)
+        {
+            Type eventType = baseEvent.GetType();
+
+            // Events of a type with no listeners are dropped, not queued.
+            if (_delegates.ContainsKey(eventType) && _delegates[eventType] != null)
+            {
+                _eventsStack.Enqueue(baseEvent);
+            }
+
+            // Only the outer call drains the queue; calls made inside a handler just enqueue.
+            if (_eventsStack.Count != 1) return;
+
+            while (_eventsStack.Count > 0)
+            {
+                BaseEvent events = _eventsStack.Dequeue();
+                // Looks up by exact runtime type, so a listener for a base event type does not get
+                // derived events.
+                _delegates[events.GetType()](events);
+            }
+        }
+
+        #region Init
+
+        private Dictionary<Delegate, Action<BaseEvent>> _actions;
+        private Dictionary<Type, Action<BaseEvent>> _delegates;
+
+        private Coroutine _eventsCoroutine;
+        private Queue<BaseEvent> _eventsStack;
+
+        protected override void Init()
+        {
+            _actions = new Dictionary<Delegate, Action<BaseEvent>>();
+            _delegates = new Dictionary<Type, Action<BaseEvent>>();
+            _eventsStack = new Queue<BaseEvent>();
+        }
+
+        #endregion
+    }
+}

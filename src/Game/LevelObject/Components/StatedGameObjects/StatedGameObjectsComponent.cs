@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace Belmera.Game.LevelObject.Components.StatedGameObjects
+{
+    /// <summary>
+    /// Turns on the objects listed by the active state and turns them off again on leaving it.
+    /// </summary>
+    public class StatedGameObjectsComponent : BaseComponent<StatedGameObjectsComponentState, StatedGameObjectsComponentStateType>
+    {
+        /// <summary>
+        /// Objects in several states are shown or hidden by whichever state changes last.
+        /// </summary>
+        protected override void ActivateCurrentState() {
+            AddCurrentStatePoints();
+        }
+
+        protected override void OnActivationComplete() {
+        }
+
+        protected override void DeactivateCurrentState() {
+            RemoveCurrentStatePoints();
+        }
+
+        private void AddCurrentStatePoints() {
+            // A null entry in the state's list throws here.
+            foreach (GameObject t in CurrentState.GameObjects) {
+                t.SetActive(true);
+            }
+        }
+
+        private void RemoveCurrentStatePoints() {
+            foreach (GameObject t in CurrentState.GameObjects) {
+                t.SetActive(false);
+            }
+        }
+    }
+}

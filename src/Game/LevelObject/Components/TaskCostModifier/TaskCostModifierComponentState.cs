@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.TaskCostModifier
+{
+    [System.Serializable]
+    public class TaskCostModifierComponentState : BaseComponentState<TaskCostModifierComponentStateType>
+    {
+        
+    }
+}
