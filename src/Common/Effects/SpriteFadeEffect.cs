@@ -77,11 +77,17 @@ namespace Belmera.Common.Effects
                     _effectRenderer.sprite = _targetSprite;
                     _targetSprite = _originalRenderer.sprite;
                     _effectRenderer.gameObject.SetActive(true);
+                    _transitionProgress = 0f;
                     spriteChanged = true;
                 }
 
-                // Nothing in this class lowers _transitionProgress below 1.
                 if (_transitionProgress >= 1f) continue;
+
+                // A one-second crossfade: the first frame after a change shows the old sprite.
+                if (!spriteChanged)
+                {
+                    _transitionProgress = Mathf.Min(1f, _transitionProgress + Time.deltaTime);
+                }
 
                 _effectRenderer.sortingOrder = _originalRenderer.sortingOrder;
 

@@ -125,6 +125,7 @@ namespace Belmera.Game.Level {
         protected override void OnDestroy() {
             if (EventManager.Instance != null) {
                 EventManager.Instance.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+                EventManager.Instance.RemoveEventListener<LevelConditionEvent>(OnLevelConditionEvent);
             }
 
             Time.timeScale = 1;
@@ -133,10 +134,10 @@ namespace Belmera.Game.Level {
         }
 
         /// <summary>
-        /// The set is only changed for Created and Disabled events; every other subtype is ignored.
+        /// The set is only changed for Enabled and Disabled events; every other subtype is ignored.
         /// </summary>
         private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent) {
-            if (levelObjectEvent.EventSubtype == LevelObjectEventType.Created && !_levelObjects.Contains(levelObjectEvent.Target)) {
+            if (levelObjectEvent.EventSubtype == LevelObjectEventType.Enabled && !_levelObjects.Contains(levelObjectEvent.Target)) {
                 _levelObjects.Add(levelObjectEvent.Target);
             } else if (levelObjectEvent.EventSubtype == LevelObjectEventType.Disabled && _levelObjects.Contains(levelObjectEvent.Target)) {
                 _levelObjects.Remove(levelObjectEvent.Target);

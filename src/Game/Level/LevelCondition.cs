@@ -81,7 +81,7 @@ namespace Belmera.Game.Level {
 
             EventManager.Instance.DispatchEvent(new LevelConditionEvent(LevelConditionEventType.Update, this));
 
-            if (triggerHandlerEvent.EventSubtype == TriggerHandlerEventType.CurrentCountChange) {
+            if (triggerHandlerEvent.EventSubtype == TriggerHandlerEventType.TriggerHandlerComplete) {
                 CheckComplete();
             }
         }

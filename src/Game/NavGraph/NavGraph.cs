@@ -223,7 +223,7 @@ namespace Belmera.Game.NavGraph
         /// Returns the route length, or float.MaxValue when no route exists; when a stack is given,
         /// points are pushed so that popping yields them from start to destination.
         /// </summary>
-        public float GetPath(IReadOnlyDictionary<int, float[]> startEdges, IReadOnlyDictionary<int, float[]> endEdges, Stack<Vector2> pathStack, bool ignoreObstacles = false)
+        public float GetPath(IReadOnlyDictionary<int, float[]> startEdges, IReadOnlyDictionary<int, float[]> endEdges, Stack<Vector2> pathStack = null, bool ignoreObstacles = false)
         {
             pathStack?.Clear();
             

@@ -56,7 +56,7 @@ namespace Belmera.Game.NavGraph
 
                 // Returns null when the asset is missing from a Resources folder, and the gizmo
                 // code then throws.
-                _instance = Resources.Load<NavGraphSettings>("NavGraphSettings");
+                _instance = UnityEngine.Resources.Load<NavGraphSettings>("NavGraphSettings");
                 return _instance;
             }
         }

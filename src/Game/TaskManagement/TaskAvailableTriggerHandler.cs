@@ -21,10 +21,10 @@ namespace Belmera.Game.TaskManagement
         }
 
         /// <summary>
-        /// Completes once, on the first success; no progress is counted.
+        /// Completes once, on the first success; the count reads 1 once complete.
         /// </summary>
         public int NeededCount => 1;
-        public int CurrentCount => 0;
+        public int CurrentCount => IsComplete ? 1 : 0;
         public bool IsComplete { get; private set; }
         
         public void Start()

@@ -52,13 +52,13 @@ namespace Belmera.Game.LevelObject.Components.Producer
 
         /// <summary>
         /// Production starts at once; if the level has not started yet it is restarted from zero on
-        /// LevelStart, so anything made before then is discarded.
+        /// LevelStarted, so anything made before then is discarded.
         /// </summary>
         protected override void ActivateCurrentState()
         {
             StartProducing();
 
-            // Once the level is running no LevelStart will arrive, so listening would only cause a
+            // Once the level is running no LevelStarted will arrive, so listening would only cause a
             // later restart.
             if (SceneSingleton<Level.Level>.Instance != null && SceneSingleton<Level.Level>.Instance.Started)
                 return;
@@ -67,7 +67,7 @@ namespace Belmera.Game.LevelObject.Components.Producer
 
         private void OnLevelEvent(LevelEvent levelEvent)
         {
-            if (levelEvent.EventSubtype != LevelEventType.LevelStart) return;
+            if (levelEvent.EventSubtype != LevelEventType.LevelStarted) return;
             StartProducing();
         }
 
@@ -76,7 +76,7 @@ namespace Belmera.Game.LevelObject.Components.Producer
         }
 
         /// <summary>
-        /// The listener is removed before stopping so a late LevelStart cannot restart a
+        /// The listener is removed before stopping so a late LevelStarted cannot restart a
         /// deactivated producer.
         /// </summary>
         protected override void DeactivateCurrentState()

@@ -222,6 +222,9 @@ namespace Belmera.Game.LevelObject.Components.Runner
                 return;
             }
 
+            SceneSingleton<EventManager>.Instance.DispatchEvent(
+                new RunnerComponentEvent(RunnerComponentEventType.Moved, this));
+
             // The offset to the next point feeds the animator as a direction; the velocity
             // parameters assume an Animator is present.
             var velocity = _agent.NextPoint - (Vector2) transform.position - _agent.Center;

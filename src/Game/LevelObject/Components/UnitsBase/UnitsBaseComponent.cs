@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Belmera.Common.Events;
 using Belmera.Game.LevelObject.Components.Runner;
+using Belmera.Game.NavGraph;
 using Belmera.Utils.Singleton;
 using Belmera.Utils.Tags;
 using UnityEngine;
@@ -9,6 +10,7 @@ namespace Belmera.Game.LevelObject.Components.UnitsBase
 {
     [DisallowMultipleComponent]
     public partial class UnitsBaseComponent : BaseComponent<UnitsBaseComponentState, UnitsBaseStateType> {
+        private const float RadiusTolerance = 0.01f;
 
         /// <summary>
         /// Runners that went idle before a state was active, checked once activation completes.
@@ -81,6 +83,33 @@ namespace Belmera.Game.LevelObject.Components.UnitsBase
                 }
 
                 CheckIfRunnerIsHere(runnerComponentEvent.Target);
+            }
+        }
+
+        /// <summary>
+        /// A runner is here when its road position lies within the radius of a nav graph point of
+        /// the base or its children. Agents stop on the circle itself, so a little is allowed for
+        /// rounding.
+        /// </summary>
+        private void CheckIfRunnerIsHere(RunnerComponent runnerComponent) {
+            var agent = runnerComponent.GetComponent<NavGraphAgent>();
+            Vector2 runnerPosition = runnerComponent.transform.position;
+            runnerPosition += agent.Center;
+
+            foreach (var navGraphPoint in GetComponentsInChildren<NavGraphPoint>()) {
+                Vector2 pointCenter = navGraphPoint.transform.position;
+                pointCenter += navGraphPoint.Center;
+
+                if (Vector2.Distance(runnerPosition, pointCenter) > navGraphPoint.Radius + RadiusTolerance) {
+                    continue;
+                }
+
+                // A runner already counted here is not announced again.
+                if (_runnersOnBase.Add(runnerComponent)) {
+                    EventManager.Instance.DispatchEvent(new UnitsBaseComponentEvent(UnitsBaseComponentEventType.UnitArrived, this));
+                }
+
+                return;
             }
         }
     }

@@ -1,3 +1,8 @@
+using System.Linq;
+using Belmera.Common.Events;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
 namespace Belmera.Game.LevelObject.Components.WaypointSeeker
 {
     public partial class WaypointSeekerComponent : BaseComponent<WaypointSeekerComponentState, WaypointSeekerComponentStateType>
@@ -7,6 +12,47 @@ namespace Belmera.Game.LevelObject.Components.WaypointSeeker
         /// </summary>
         protected override void ActivateCurrentState() {
             
+        }
+
+        /// <summary>
+        /// Seeks once the state is set up, then again on every level object state change until a
+        /// waypoint is found.
+        /// </summary>
+        protected override void OnActivationComplete() {
+            EventManager.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+            SeekWaypoint();
+        }
+
+        protected override void DeactivateCurrentState() {
+            EventManager.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+        }
+
+        private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent) {
+            // A listener removed during a dispatch still hears that event, so a state left in the
+            // meantime is checked for.
+            if (CurrentState == null || levelObjectEvent.EventSubtype != LevelObjectEventType.StateChanged) {
+                return;
+            }
+
+            SeekWaypoint();
+        }
+
+        /// <summary>
+        /// The seeking point is local to this object's rotation and position, as area centers are.
+        /// </summary>
+        private void SeekWaypoint() {
+            var seekingPoint = transform.rotation * CurrentState.SeekingPoint + transform.position;
+
+            var found = SceneSingleton<Level.Level>.Instance.LevelObjects.Any(levelObject =>
+                levelObject.TagCollection.HasIntersection(CurrentState.TargetTags)
+                && Vector3.Distance(levelObject.transform.position, seekingPoint) <= CurrentState.SeekingRadius);
+
+            if (found) {
+                EventManager.Instance.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+            }
+
+            EventManager.Instance.DispatchEvent(new WaypointSeekerComponentEvent(
+                found ? WaypointSeekerComponentEventType.WaypointFound : WaypointSeekerComponentEventType.WaypointNotFound, this));
         }
     }
 }

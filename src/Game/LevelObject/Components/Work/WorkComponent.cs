@@ -369,10 +369,10 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         private void OnTaskManagerEvent(TaskInQueueEvent baseEvent)
         {
-            if (baseEvent.EventSubtype == TaskManagerEventType.TaskAdded &&
+            if (baseEvent.EventSubtype == TaskManagerEventType.TaskQueued &&
                 baseEvent.Target.Target == LevelObject)
             {
-                // A later TaskAdded for this object replaces the current task without cancelling
+                // A later TaskQueued for this object replaces the current task without cancelling
                 // it.
                 CurrentTask = baseEvent.Target;
             }

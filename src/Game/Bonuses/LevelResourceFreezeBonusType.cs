@@ -1,0 +1,9 @@
+namespace Belmera.Game.Bonuses
+{
+    public enum LevelResourceFreezeBonusType
+    {
+        FreezeAll,
+        FreezeDecrease,
+        FreezeIncrement
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belmera.Game.Level {
+    public enum LevelEventType {
+        LevelStarted,
+        LevelPaused,
+        LevelUnPaused,
+        LevelComplete,
+        LevelFailed
+    }
+}

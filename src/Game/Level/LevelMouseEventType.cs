@@ -1,0 +1,8 @@
+namespace Belmera.Game.Level {
+    public enum LevelMouseEventType {
+        MouseOver,
+        MouseOut,
+        MouseDown,
+        MouseUp
+    }
+}

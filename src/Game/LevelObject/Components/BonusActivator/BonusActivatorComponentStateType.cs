@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.BonusActivator {
+	public enum BonusActivatorComponentStateType {
+		KeepActive,
+		DeactivateWithComponent
+	}
+}

@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.Common.Areas {
+	public enum AbstractAreaComponentStateType {
+		ObjectsInArea,
+		AllObjectsOutsideArea,
+		AllObjects
+	}
+}

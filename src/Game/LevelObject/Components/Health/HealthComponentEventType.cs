@@ -1,0 +1,5 @@
+namespace Belmera.Game.LevelObject.Components.Health {
+	public enum HealthComponentEventType {
+		HealthChanged
+	}
+}

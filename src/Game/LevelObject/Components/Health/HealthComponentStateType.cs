@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.Health {
+	public enum HealthComponentStateType {
+		Default,
+		DamagedByClick
+	}
+}

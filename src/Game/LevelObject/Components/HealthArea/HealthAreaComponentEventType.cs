@@ -1,0 +1,5 @@
+namespace Belmera.Game.LevelObject.Components.HealthArea {
+	public enum HealthAreaComponentEventType {
+		Modified
+	}
+}

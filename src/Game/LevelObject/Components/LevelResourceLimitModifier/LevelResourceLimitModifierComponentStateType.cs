@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.LevelResourceLimitModifier {
+	public enum LevelResourceLimitModifierComponentStateType {
+		Permanent,
+		OnlyWhenActive
+	}
+}

@@ -1,0 +1,9 @@
+namespace Belmera.Game.LevelObject.Components.Producer
+{
+    public enum BaseProducerComponentStateType
+    {
+        OneTimeProducing,
+        ContinuousProducing,
+        ContinuousProducingWithoutWaitGathering
+    }
+}

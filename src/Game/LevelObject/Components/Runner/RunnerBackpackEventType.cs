@@ -1,0 +1,5 @@
+namespace Belmera.Game.LevelObject.Components.Runner {
+	public enum RunnerBackpackEventType {
+		ResourcesMovedToTheLevel
+	}
+}

@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.Tween
+{
+    public enum TweenComponentEventType
+    {
+        TweenStart,
+        TweenComplete
+    }
+}

@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.Tween
+{
+    public enum TweenComponentStateType
+    {
+        Default
+    }
+}

@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.UnitsBase
+{
+    public enum UnitsBaseComponentEventType
+    {
+        UnitArrived,
+        UnitLeft
+    }
+}

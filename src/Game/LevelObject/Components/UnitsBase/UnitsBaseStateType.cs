@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.UnitsBase
+{
+    public enum UnitsBaseStateType
+    {
+        Default
+    }
+}

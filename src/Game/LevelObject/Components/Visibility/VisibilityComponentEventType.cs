@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.Visibility
+{
+    public enum VisibilityComponentEventType
+    {
+        Show,
+        Hide
+    }
+}

@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.Visibility
+{
+    public enum VisibilityComponentStateType
+    {
+        Default
+    }
+}

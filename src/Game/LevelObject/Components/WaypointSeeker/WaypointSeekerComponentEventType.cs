@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.WaypointSeeker
+{
+    public enum WaypointSeekerComponentEventType
+    {
+        WaypointFound,
+        WaypointNotFound
+    }
+}

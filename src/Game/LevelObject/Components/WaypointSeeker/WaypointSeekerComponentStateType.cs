@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.WaypointSeeker
+{
+    public enum WaypointSeekerComponentStateType
+    {
+        Default
+    }
+}

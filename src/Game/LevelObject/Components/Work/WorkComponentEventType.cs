@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.Work
+{
+    public enum WorkComponentEventType
+    {
+        WorkProgress,
+        WorkComplete
+    }
+}

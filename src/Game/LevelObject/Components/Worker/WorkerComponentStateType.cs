@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.Worker
+{
+    public enum WorkerComponentStateType
+    {
+        Active,
+        Busy
+    }
+}

@@ -1,0 +1,11 @@
+namespace Belmera.Game.LevelObject
+{
+    public enum LevelObjectEventType
+    {
+        Enabled,
+        Disabled,
+        Destroyed,
+        StateChanged,
+        AnimationEnd
+    }
+}

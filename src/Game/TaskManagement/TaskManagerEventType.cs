@@ -1,0 +1,10 @@
+namespace Belmera.Game.TaskManagement
+{
+    public enum TaskManagerEventType
+    {
+        TaskQueued,
+        TaskStarted,
+        TaskComplete,
+        TaskCancelled
+    }
+}

@@ -1,0 +1,10 @@
+namespace Belmera.Game.TaskManagement
+{
+    public enum TaskTargetType
+    {
+        Initiator,
+        LevelObjectWithTags,
+        Prefab,
+        Instance
+    }
+}
