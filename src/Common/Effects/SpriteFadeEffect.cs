@@ -56,9 +56,10 @@ namespace Belmera.Common.Effects
         {
             StopCoroutine(_effectCoroutine);
 
-            // Restores full opacity, so disabling mid-fade does not leave the sprite partly
-            // transparent.
+            // Restores full opacity and ends the fade, so disabling mid-fade does not leave the
+            // sprite partly transparent.
             _originalRenderer.color = Color.white;
+            _transitionProgress = 1f;
             _effectRenderer.gameObject.SetActive(false);
         }
 

@@ -48,14 +48,15 @@ namespace Belmera.Common.Events
             }
 
             // Only the outer call drains the queue; calls made inside a handler just enqueue.
-            if (_eventsStack.Count != 1) return;
+            if (_eventsStack.Count != 1 || _eventsStack.Peek() != baseEvent) return;
 
             while (_eventsStack.Count > 0)
             {
-                BaseEvent events = _eventsStack.Dequeue();
+                BaseEvent events = _eventsStack.Peek();
                 // Looks up by exact runtime type, so a listener for a base event type does not get
                 // derived events.
-                _delegates[events.GetType()](events);
+                _delegates[events.GetType()]?.Invoke(events);
+                _eventsStack.Dequeue();
             }
         }
 

@@ -23,11 +23,11 @@ namespace Belmera.Game.Level
 
         public override void StartListen()
         {
-            base.StartListen();
-
             // Completion is reset on every start and stop, so a restarted condition begins
             // incomplete.
             IsComplete = false;
+
+            base.StartListen();
 
             // The cancel handler is made once and only started after completion in CheckComplete.
             if (_cancelTriggerHandler != null || _cancelTrigger == null)

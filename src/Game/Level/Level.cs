@@ -201,7 +201,7 @@ namespace Belmera.Game.Level {
         /// </summary>
         public void ModifyResourceLimit(Resource resource, int limitModifier) {
             var onLevelResource = GetLevelResource(resource);
-            onLevelResource.ResourceLimit = Mathf.Clamp(onLevelResource.ResourceLimit + limitModifier, 0, int.MaxValue);
+            onLevelResource.ResourceLimit = (int) System.Math.Clamp((long) onLevelResource.ResourceLimit + limitModifier, 0, int.MaxValue);
 
             EventManager.Instance?.DispatchEvent(new ResourceValueEvent(ResourceValueEventType.ResourceLimitChanged, onLevelResource));
 

@@ -12,7 +12,7 @@ namespace Belmera.Game.LevelObject.Components.Tween
         
         protected override void ActivateCurrentState() {
             // No state or no asset leaves the sequence null and skips playback.
-            _tweenSequence = CurrentState?.ScriptableTween.GetTweenSequenceFor(this);
+            _tweenSequence = CurrentState?.ScriptableTween?.GetTweenSequenceFor(this);
 
             if (_tweenSequence == null) {
                 return;

@@ -15,12 +15,15 @@ namespace Belmera.Game.LevelObject.Components.WaypointSeeker
         }
 
         /// <summary>
-        /// Seeks once the state is set up, then again on every level object state change until a
-        /// waypoint is found.
+        /// Seeks once the state is set up and reports either answer; until a waypoint is found it
+        /// seeks again on every level object state change, reporting only a find.
         /// </summary>
         protected override void OnActivationComplete() {
             EventManager.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
-            SeekWaypoint();
+
+            if (!SeekWaypoint()) {
+                EventManager.Instance.DispatchEvent(new WaypointSeekerComponentEvent(WaypointSeekerComponentEventType.WaypointNotFound, this));
+            }
         }
 
         protected override void DeactivateCurrentState() {
@@ -38,21 +41,25 @@ namespace Belmera.Game.LevelObject.Components.WaypointSeeker
         }
 
         /// <summary>
-        /// The seeking point is local to this object's rotation and position, as area centers are.
+        /// Looks for a level object with one of the target tags within the radius of the seeking
+        /// point, which is local to this object's rotation and position as area centers are. A find
+        /// stops the seeking and sends WaypointFound.
         /// </summary>
-        private void SeekWaypoint() {
+        private bool SeekWaypoint() {
             var seekingPoint = transform.rotation * CurrentState.SeekingPoint + transform.position;
 
             var found = SceneSingleton<Level.Level>.Instance.LevelObjects.Any(levelObject =>
                 levelObject.TagCollection.HasIntersection(CurrentState.TargetTags)
                 && Vector3.Distance(levelObject.transform.position, seekingPoint) <= CurrentState.SeekingRadius);
 
-            if (found) {
-                EventManager.Instance.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+            if (!found) {
+                return false;
             }
 
-            EventManager.Instance.DispatchEvent(new WaypointSeekerComponentEvent(
-                found ? WaypointSeekerComponentEventType.WaypointFound : WaypointSeekerComponentEventType.WaypointNotFound, this));
+            EventManager.Instance.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+            EventManager.Instance.DispatchEvent(new WaypointSeekerComponentEvent(WaypointSeekerComponentEventType.WaypointFound, this));
+
+            return true;
         }
     }
 }

@@ -57,7 +57,7 @@ namespace Belmera.Game.LevelObject.Components.Common.Areas {
 		}
 
 		protected override void ActivateCurrentState() {
-			// Objects are rechecked when their state changes or a runner moves.
+			// Objects are rechecked when they enable, their state changes or a runner moves.
 			SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
 			SceneSingleton<EventManager>.Instance.AddEventListener<RunnerComponentEvent>(OnRunnerEvent);
 		}
@@ -79,7 +79,8 @@ namespace Belmera.Game.LevelObject.Components.Common.Areas {
 
 
 		private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent) {
-			if (levelObjectEvent.EventSubtype == LevelObjectEventType.StateChanged) {
+			if (levelObjectEvent.EventSubtype == LevelObjectEventType.StateChanged
+				|| levelObjectEvent.EventSubtype == LevelObjectEventType.Enabled) {
 				CheckLevelObject(levelObjectEvent.Target);
 			}
 		}

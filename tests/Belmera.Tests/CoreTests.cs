@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using Belmera.Common.Events;
+using Belmera.Core.Events;
+using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
+using Belmera.Game.Resources;
+using UnityEngine;
+using Xunit;
+
+namespace Belmera.Tests
+{
+    /// <summary>Jobs 25 (events) and 31 (tags).</summary>
+    public class CoreTests
+    {
+        private enum Kind { One, Two }
+
+        private class Ping : BaseEvent<Kind, string>
+        {
+            public Ping(string target) { Target = target; }
+        }
+
+        private class Pong : BaseEvent<Kind, string>
+        {
+            public Pong(string target) { Target = target; }
+        }
+
+        private class LoudPing : Ping
+        {
+            public LoudPing(string target) : base(target) { }
+        }
+
+        private enum DoorEventType { Opened }
+
+        /// <summary>A calling script's dispatcher, as gaps.md D says.</summary>
+        private class Door : EventDispatcherBehaviour<DoorEventType, Door>
+        {
+            public void Open() { Dispatch(DoorEventType.Opened); }
+        }
+
+        private class Watcher : EventHandlerBehaviour { }
+
+        [Fact]
+        public void Job25_EventsRaisedInAHandlerRunAfterItInOrder()
+        {
+            Host.Reset();
+            var log = new List<string>();
+            EventManager events = EventManager.Instance;
+            Action<Ping> first = e =>
+            {
+                log.Add("first " + e.Target);
+                if (e.Target != "outer") return;
+                events.DispatchEvent(new LoudPing("unheard"));
+                events.DispatchEvent(new Pong("nested 1"));
+                events.DispatchEvent(new Ping("nested 2"));
+                log.Add("first done");
+            };
+            events.AddEventListener(first);
+            events.AddEventListener<Ping>(e => log.Add("second " + e.Target));
+            events.AddEventListener<Pong>(e => log.Add("pong " + e.Target));
+
+            events.DispatchEvent(new Ping("outer"));
+
+            Assert.Equal(new[]
+            {
+                "first outer", "first done", "second outer", "pong nested 1", "first nested 2", "second nested 2"
+            }, log);
+        }
+
+        [Fact]
+        public void Events_UnheardDerivedAndRemovedListenersGetNothing()
+        {
+            Host.Reset();
+            var log = new List<string>();
+            EventManager events = EventManager.Instance;
+            Action<Ping> listener = e => log.Add("ping " + e.Target);
+
+            // A harmless mistake: removing a listener never added.
+            events.RemoveEventListener(listener);
+            // Sent while nobody listens: dropped, not kept for a later listener.
+            events.DispatchEvent(new Ping("early"));
+            events.AddEventListener(listener);
+            // Looked up by exact type: a Ping listener does not hear a LoudPing.
+            events.DispatchEvent(new LoudPing("loud"));
+            events.DispatchEvent(new Ping("heard"));
+            events.RemoveEventListener(listener);
+            events.DispatchEvent(new Ping("late"));
+            // A Pong queued behind a handler that removes the only Pong listener is dropped.
+            Action<Pong> pong = e => log.Add("pong " + e.Target);
+            events.AddEventListener(pong);
+            events.AddEventListener<Ping>(e =>
+            {
+                events.DispatchEvent(new Pong("queued"));
+                events.RemoveEventListener(pong);
+            });
+            events.DispatchEvent(new Ping("remover"));
+            events.DispatchEvent(new Pong("after"));
+
+            Assert.Equal(new[] {"ping heard"}, log);
+        }
+
+        [Fact]
+        public void Job25_DispatcherForgetsTheListenersOfADestroyedHandler()
+        {
+            Host.Reset();
+            var log = new List<string>();
+            Door door = Scene.Make<Door>("Door");
+            Watcher gone = Scene.Make<Watcher>("Gone");
+            Watcher stays = Scene.Make<Watcher>("Stays");
+            Door.AddListener(gone, (type, sender) => log.Add("gone " + type + " " + sender.name));
+            Door.AddListener(stays, (type, sender) => log.Add("stays " + type + " " + sender.name));
+
+            door.Open();
+            UnityEngine.Object.Destroy(gone.gameObject);
+            Host.Frame();
+            door.Open();
+
+            Assert.Equal(new[] {"gone Opened Door", "stays Opened Door", "stays Opened Door"}, log);
+        }
+
+        private static LevelObject Tagged(string name, params string[] tags)
+        {
+            GameObject gameObject = Scene.Object(name);
+            return Scene.Add<LevelObject>(gameObject,
+                "_tagCollection._tags", new List<string>(tags),
+                "_states[0]._name", "Idle",
+                "_currentStateName", "Idle");
+        }
+
+        [Fact]
+        public void Job31_LevelFindsObjectsByTagsAndCollectionsCompare()
+        {
+            Host.Reset();
+            GameLevel level = Scene.Level(new LimitedResourceValue[0]);
+            LevelObject redHouse = Tagged("RedHouse", "house", "red");
+            LevelObject blueHouse = Tagged("BlueHouse", "house", "blue");
+            LevelObject houseRed = Tagged("HouseRed", "red", "house");
+            foreach (LevelObject levelObject in new[] {redHouse, blueHouse, houseRed}) levelObject.gameObject.SetActive(true);
+            Host.Frame();
+
+            Assert.Equal(3, level.GetLevelObjectsCountByTags(new[] {"house"}));
+            Assert.Equal(2, level.GetLevelObjectsCountByTags(new[] {"red", "house"}));
+            Assert.Equal(0, level.GetLevelObjectsCountByTags(new[] {"tree"}));
+            Assert.Same(blueHouse, level.GetLevelObjectByTags(new[] {"blue"}));
+            Assert.True(redHouse.TagCollection == houseRed.TagCollection);
+            Assert.True(redHouse.TagCollection != blueHouse.TagCollection);
+            Assert.Equal(new[] {"house", "red", "blue"}, redHouse.TagCollection.GetUnion(blueHouse.TagCollection));
+            Assert.Equal(new[] {"house"}, redHouse.TagCollection.GetIntersection(blueHouse.TagCollection));
+            Assert.False(redHouse.TagCollection.HasIntersection(new[] {"blue", "tree"}));
+        }
+
+        [Fact]
+        public void Tags_EmptySetsMatchEverythingAndRepeatsCountForEquality()
+        {
+            Host.Reset();
+            GameLevel level = Scene.Level(new LimitedResourceValue[0]);
+            LevelObject twice = Tagged("Twice", "house", "house");
+            LevelObject once = Tagged("Once", "house");
+            LevelObject bare = Tagged("Bare");
+            foreach (LevelObject levelObject in new[] {twice, once, bare}) levelObject.gameObject.SetActive(true);
+            Host.Frame();
+
+            // An empty tag set is held by every object, the untagged one too.
+            Assert.Equal(3, level.GetLevelObjectsCountByTags(new string[0]));
+            Assert.Equal(2, level.GetLevelObjectsCountByTags(new[] {"house", "house"}));
+            // Containment ignores repeats, equality counts them.
+            Assert.True(twice.TagCollection.Contains(once.TagCollection));
+            Assert.False(twice.TagCollection.Equals(once.TagCollection));
+            Assert.False(bare.TagCollection.HasIntersection(once.TagCollection));
+        }
+    }
+}
