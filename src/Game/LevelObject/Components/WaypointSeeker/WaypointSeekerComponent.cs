@@ -16,7 +16,8 @@ namespace Belmera.Game.LevelObject.Components.WaypointSeeker
 
         /// <summary>
         /// Seeks once the state is set up and reports either answer; until a waypoint is found it
-        /// seeks again on every level object state change, reporting only a find.
+        /// seeks again on every level object state change or newly enabled object (which joins the
+        /// level only after its first state change), reporting only a find.
         /// </summary>
         protected override void OnActivationComplete() {
             EventManager.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
@@ -33,7 +34,8 @@ namespace Belmera.Game.LevelObject.Components.WaypointSeeker
         private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent) {
             // A listener removed during a dispatch still hears that event, so a state left in the
             // meantime is checked for.
-            if (CurrentState == null || levelObjectEvent.EventSubtype != LevelObjectEventType.StateChanged) {
+            if (CurrentState == null || (levelObjectEvent.EventSubtype != LevelObjectEventType.StateChanged
+                && levelObjectEvent.EventSubtype != LevelObjectEventType.Enabled)) {
                 return;
             }
 
