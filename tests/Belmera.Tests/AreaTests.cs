@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
 using Belmera.Game.LevelObject.Components.Common.Areas;
 using Belmera.Game.LevelObject.Components.Health;
@@ -21,43 +20,15 @@ namespace Belmera.Tests
 {
     public class AreaTests
     {
-        /// <summary>An inactive level object with tags and named states, starting in the first one.</summary>
-        private static LevelObject Unit(string name, float x, string tag, params string[] states)
-        {
-            var levelObject = Scene.Add<LevelObject>(Scene.Object(name, x), "_currentStateName", states[0],
-                "_tagCollection._tags", new List<string> {tag});
-            for (var i = 0; i < states.Length; i++)
-                Host.Set(levelObject, $"_states[{i}]._name", states[i]);
-            return levelObject;
-        }
-
-        /// <summary>Fields of component state i: the level object states it covers, then path, value pairs.</summary>
-        private static object[] State(int i, string levelObjectState, params object[] fields)
-        {
-            var result = new List<object>
-                {$"_componentStates[{i}]._levelObjectStatesList._levelObjectStateNames", new List<string> {levelObjectState}};
-            for (var f = 0; f < fields.Length; f += 2)
-                result.AddRange(new[] {$"_componentStates[{i}].{fields[f]}", fields[f + 1]});
-            return result.ToArray();
-        }
-
         /// <summary>Area state fields: type, affected tag and one circle around the area object.</summary>
         private static object[] AreaState(int i, string levelObjectState, AbstractAreaComponentStateType type,
             string tag, float radius, params object[] fields)
         {
-            return State(i, levelObjectState, new object[]
+            return Scene.State(i, levelObjectState, new object[]
             {
                 "_stateType", type, "_affectedObjectsTags._tags", new List<string> {tag},
                 "_areas[0]._areaRadius", radius
             }.Concat(fields).ToArray());
-        }
-
-        private static void Click(Component target)
-        {
-            Host.MouseScreenPosition = Camera.main.WorldToScreenPoint(target.transform.position);
-            Host.Frame();
-            Host.PressMouse(0);
-            Host.Frame();
         }
 
         [Fact]
@@ -65,20 +36,20 @@ namespace Belmera.Tests
         {
             Host.Reset();
             var level = Scene.Level(new LimitedResourceValue[0]);
-            var near = Unit("Near", 1, "unit", "idle");
-            var nearHealth = Scene.Add<HealthComponent>(near.gameObject, State(0, "idle",
+            var near = Scene.Unit("Near", 1, "unit", "idle");
+            var nearHealth = Scene.Add<HealthComponent>(near.gameObject, Scene.State(0, "idle",
                 "_stateType", HealthComponentStateType.DamagedByClick, "_maximumHealth", 100f, "_clickDamage", 30f));
             near.gameObject.AddComponent<PolygonCollider2D>();
-            var far = Unit("Far", 5, "unit", "idle");
-            var farHealth = Scene.Add<HealthComponent>(far.gameObject, State(0, "idle", "_maximumHealth", 100f));
-            var source = Unit("Source", 0, "area", "on");
+            var far = Scene.Unit("Far", 5, "unit", "idle");
+            var farHealth = Scene.Add<HealthComponent>(far.gameObject, Scene.State(0, "idle", "_maximumHealth", 100f));
+            var source = Scene.Unit("Source", 0, "area", "on");
             Scene.Add<HealthAreaComponent>(source.gameObject, AreaState(0, "on",
                 AbstractAreaComponentStateType.ObjectsInArea, "unit", 2f, "_healthModifier", -10f, "_timeInterval", 1f));
             foreach (var o in new[] {near, far, source}) o.gameObject.SetActive(true);
             level.Started = true;
 
             Host.Frame();
-            Click(nearHealth);
+            Scene.Click(nearHealth, hover: true);
             Assert.Equal(70f, nearHealth.CurrentHealth);
             Host.Run(1.01f);
             Assert.Equal(60f, nearHealth.CurrentHealth);
@@ -93,13 +64,13 @@ namespace Belmera.Tests
             Scene.Make<NavGraph>("Roads", "_vertices", new[] {new Vector2(0, 0), new Vector2(10, 0)},
                 "_edges[0]._vertex2", 1, "_edges[0]._length", 10f);
             Scene.Add<NavGraphPoint>(Scene.Object("Well", 8, tag: "Goal"), "_radius", 0.5f).gameObject.SetActive(true);
-            var fog = Unit("Fog", 0, "area", "on");
+            var fog = Scene.Unit("Fog", 0, "area", "on");
             Scene.Add<VisibilityAreaComponent>(fog.gameObject, AreaState(0, "on",
                 AbstractAreaComponentStateType.ObjectsInArea, "unit", 2f, "_visibilityAreaEffect", VisibilityAreaEffect.Hide));
-            var walker = Unit("Walker", 1, "unit", "walk");
-            var visibility = Scene.Add<VisibilityComponent>(walker.gameObject, State(0, "walk"));
+            var walker = Scene.Unit("Walker", 1, "unit", "walk");
+            var visibility = Scene.Add<VisibilityComponent>(walker.gameObject, Scene.State(0, "walk"));
             Scene.Add<RunnerComponent>(walker.gameObject, "_speedParameters[0]._speed", 2f);
-            Scene.Set(walker.GetComponent<RunnerComponent>(), State(0, "walk",
+            Scene.Set(walker.GetComponent<RunnerComponent>(), Scene.State(0, "walk",
                 "_stateType", RunnerStateType.TaggedWaypoint, "_targetWaypointTag", "Goal"));
             fog.gameObject.SetActive(true);
             walker.gameObject.SetActive(true);
@@ -117,20 +88,20 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var tree = Unit("Tree", 0, "tree", "weak", "sturdy", "stump");
+            var tree = Scene.Unit("Tree", 0, "tree", "weak", "sturdy", "stump");
             var health = Scene.Add<HealthComponent>(tree.gameObject,
-                State(0, "weak", "_stateType", HealthComponentStateType.DamagedByClick, "_maximumHealth", 50f, "_clickDamage", 30f));
-            Scene.Set(health, State(1, "sturdy", "_maximumHealth", 80f, "_clickDamage", 30f));
+                Scene.State(0, "weak", "_stateType", HealthComponentStateType.DamagedByClick, "_maximumHealth", 50f, "_clickDamage", 30f));
+            Scene.Set(health, Scene.State(1, "sturdy", "_maximumHealth", 80f, "_clickDamage", 30f));
             tree.gameObject.AddComponent<PolygonCollider2D>();
             tree.gameObject.SetActive(true);
             Host.Frame();
 
-            Click(health);
-            Click(health);
+            Scene.Click(health, hover: true);
+            Scene.Click(health, hover: true);
             Assert.Equal(0f, health.CurrentHealth);
             tree.CurrentStateName = "sturdy";
             Assert.Equal(80f, health.CurrentHealth);
-            Click(health);
+            Scene.Click(health, hover: true);
             Assert.Equal(80f, health.CurrentHealth);
             tree.CurrentStateName = "stump";
             health.Modify(-10);
@@ -146,11 +117,11 @@ namespace Belmera.Tests
             var healths = new List<HealthComponent>();
             foreach (var (name, x, tag) in new[] {("Near", 1f, "unit"), ("Far", 5f, "unit"), ("Rock", 6f, "rock")})
             {
-                var unit = Unit(name, x, tag, "idle");
-                healths.Add(Scene.Add<HealthComponent>(unit.gameObject, State(0, "idle", "_maximumHealth", 100f)));
+                var unit = Scene.Unit(name, x, tag, "idle");
+                healths.Add(Scene.Add<HealthComponent>(unit.gameObject, Scene.State(0, "idle", "_maximumHealth", 100f)));
                 unit.gameObject.SetActive(true);
             }
-            var swamp = Unit("Swamp", 0, "area", "on", "off");
+            var swamp = Scene.Unit("Swamp", 0, "area", "on", "off");
             var area = Scene.Add<HealthAreaComponent>(swamp.gameObject, AreaState(0, "on",
                 AbstractAreaComponentStateType.AllObjectsOutsideArea, "unit", 2f, "_healthModifier", -10f, "_timeInterval", 0.5f));
             swamp.gameObject.SetActive(true);
@@ -168,15 +139,14 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var events = new List<VisibilityComponentEventType>();
-            EventManager.Instance.AddEventListener<VisibilityComponentEvent>(e => events.Add(e.EventSubtype));
-            var fog = Unit("Fog", 0, "area", "on");
+            var events = Scene.Listen((VisibilityComponentEvent e) => e.EventSubtype);
+            var fog = Scene.Unit("Fog", 0, "area", "on");
             Scene.Add<VisibilityAreaComponent>(fog.gameObject, AreaState(0, "on",
                 AbstractAreaComponentStateType.ObjectsInArea, "unit", 2f, "_visibilityAreaEffect", VisibilityAreaEffect.Hide));
-            var inside = Unit("Inside", 1, "unit", "idle");
-            var insideVisibility = Scene.Add<VisibilityComponent>(inside.gameObject, State(0, "idle"));
-            var outside = Unit("Outside", 4, "unit", "idle");
-            var outsideVisibility = Scene.Add<VisibilityComponent>(outside.gameObject, State(0, "idle"));
+            var inside = Scene.Unit("Inside", 1, "unit", "idle");
+            var insideVisibility = Scene.Add<VisibilityComponent>(inside.gameObject, Scene.State(0, "idle"));
+            var outside = Scene.Unit("Outside", 4, "unit", "idle");
+            var outsideVisibility = Scene.Add<VisibilityComponent>(outside.gameObject, Scene.State(0, "idle"));
             foreach (var o in new[] {fog, inside, outside}) o.gameObject.SetActive(true);
 
             Host.Run(0.1f);
@@ -190,19 +160,19 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var fog = Unit("Fog", 0, "area", "on", "off");
+            var fog = Scene.Unit("Fog", 0, "area", "on", "off");
             Scene.Add<VisibilityAreaComponent>(fog.gameObject, AreaState(0, "on",
                 AbstractAreaComponentStateType.ObjectsInArea, "unit", 3f, "_visibilityAreaEffect", VisibilityAreaEffect.Hide));
-            var torch = Unit("Torch", -2, "light", "lit");
+            var torch = Scene.Unit("Torch", -2, "light", "lit");
             Scene.Add<VisibilityAreaComponent>(torch.gameObject, AreaState(0, "lit",
                 AbstractAreaComponentStateType.ObjectsInArea, "unit", 2f, "_visibilityAreaEffect", VisibilityAreaEffect.Show));
-            var lit = Unit("Lit", -1, "unit", "idle");
-            var litVisibility = Scene.Add<VisibilityComponent>(lit.gameObject, State(0, "idle"));
+            var lit = Scene.Unit("Lit", -1, "unit", "idle");
+            var litVisibility = Scene.Add<VisibilityComponent>(lit.gameObject, Scene.State(0, "idle"));
             foreach (var o in new[] {fog, torch, lit}) o.gameObject.SetActive(true);
             Host.Run(0.1f);
 
-            var late = Unit("Late", 1, "unit", "idle");
-            var lateVisibility = Scene.Add<VisibilityComponent>(late.gameObject, State(0, "idle"));
+            var late = Scene.Unit("Late", 1, "unit", "idle");
+            var lateVisibility = Scene.Add<VisibilityComponent>(late.gameObject, Scene.State(0, "idle"));
             late.gameObject.SetActive(true);
             Host.Run(0.1f);
             Assert.True(litVisibility.Visible);
@@ -219,11 +189,11 @@ namespace Belmera.Tests
             var wood = Scene.Asset<Resource>("Wood");
             Scene.Level(new[] {Scene.Value(gold, 10), Scene.Value(wood, 3)});
             var task = Scene.Asset<Task>("Build", "_taskCostsNew[0]._resource", gold, "_taskCostsNew[0]._resourceCount", 2);
-            var toll = Unit("Toll", 0, "area", "on", "off");
+            var toll = Scene.Unit("Toll", 0, "area", "on", "off");
             Scene.Add<TaskCostModifierAreaComponent>(toll.gameObject, AreaState(0, "on", AbstractAreaComponentStateType.ObjectsInArea,
                 "site", 2f, "_additionalCosts[0]._resource", wood, "_additionalCosts[0]._resourceCount", 5));
-            var sites = new[] {Unit("Inside", 1, "site", "idle"), Unit("Outside", 5, "site", "idle")};
-            foreach (var site in sites) Scene.Add<TaskCostModifierComponent>(site.gameObject, State(0, "idle"));
+            var sites = new[] {Scene.Unit("Inside", 1, "site", "idle"), Scene.Unit("Outside", 5, "site", "idle")};
+            foreach (var site in sites) Scene.Add<TaskCostModifierComponent>(site.gameObject, Scene.State(0, "idle"));
             foreach (var o in sites.Append(toll)) o.gameObject.SetActive(true);
             Host.Run(0.1f);
 
@@ -241,8 +211,8 @@ namespace Belmera.Tests
             Host.Reset();
             var gold = Scene.Asset<Resource>("Gold");
             var level = Scene.Level(new[] {Scene.Value(gold, 80, 100)});
-            var store = Unit("Store", 0, "store", "built", "ruined");
-            Scene.Add<LevelResourceLimitModifierComponent>(store.gameObject, State(0, "built",
+            var store = Scene.Unit("Store", 0, "store", "built", "ruined");
+            Scene.Add<LevelResourceLimitModifierComponent>(store.gameObject, Scene.State(0, "built",
                 "_resourceLimitsModifiers[0]._resource", gold, "_resourceLimitsModifiers[0]._count", 50f));
             store.gameObject.SetActive(true);
             Host.Frame();
@@ -258,8 +228,8 @@ namespace Belmera.Tests
             var gold = Scene.Asset<Resource>("Gold");
             var iron = Scene.Asset<Resource>("Iron");
             var level = Scene.Level(new[] {Scene.Value(gold, 80, 100)});
-            var well = Unit("Well", 0, "well", "flooded", "dry");
-            Scene.Add<LevelResourceLimitModifierComponent>(well.gameObject, State(0, "flooded",
+            var well = Scene.Unit("Well", 0, "well", "flooded", "dry");
+            Scene.Add<LevelResourceLimitModifierComponent>(well.gameObject, Scene.State(0, "flooded",
                 "_stateType", LevelResourceLimitModifierComponentStateType.OnlyWhenActive,
                 "_resourceLimitsModifiers[0]._resource", gold, "_resourceLimitsModifiers[0]._count", -30f,
                 "_resourceLimitsModifiers[1]._resource", iron, "_resourceLimitsModifiers[1]._count", 50f));

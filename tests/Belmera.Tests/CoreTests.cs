@@ -118,23 +118,14 @@ namespace Belmera.Tests
             Assert.Equal(new[] {"gone Opened Door", "stays Opened Door", "stays Opened Door"}, log);
         }
 
-        private static LevelObject Tagged(string name, params string[] tags)
-        {
-            GameObject gameObject = Scene.Object(name);
-            return Scene.Add<LevelObject>(gameObject,
-                "_tagCollection._tags", new List<string>(tags),
-                "_states[0]._name", "Idle",
-                "_currentStateName", "Idle");
-        }
-
         [Fact]
         public void Job31_LevelFindsObjectsByTagsAndCollectionsCompare()
         {
             Host.Reset();
             GameLevel level = Scene.Level(new LimitedResourceValue[0]);
-            LevelObject redHouse = Tagged("RedHouse", "house", "red");
-            LevelObject blueHouse = Tagged("BlueHouse", "house", "blue");
-            LevelObject houseRed = Tagged("HouseRed", "red", "house");
+            LevelObject redHouse = Scene.Unit("RedHouse", 0, "house red", "Idle");
+            LevelObject blueHouse = Scene.Unit("BlueHouse", 0, "house blue", "Idle");
+            LevelObject houseRed = Scene.Unit("HouseRed", 0, "red house", "Idle");
             foreach (LevelObject levelObject in new[] {redHouse, blueHouse, houseRed}) levelObject.gameObject.SetActive(true);
             Host.Frame();
 
@@ -154,9 +145,9 @@ namespace Belmera.Tests
         {
             Host.Reset();
             GameLevel level = Scene.Level(new LimitedResourceValue[0]);
-            LevelObject twice = Tagged("Twice", "house", "house");
-            LevelObject once = Tagged("Once", "house");
-            LevelObject bare = Tagged("Bare");
+            LevelObject twice = Scene.Unit("Twice", 0, "house house", "Idle");
+            LevelObject once = Scene.Unit("Once", 0, "house", "Idle");
+            LevelObject bare = Scene.Unit("Bare", 0, "", "Idle");
             foreach (LevelObject levelObject in new[] {twice, once, bare}) levelObject.gameObject.SetActive(true);
             Host.Frame();
 

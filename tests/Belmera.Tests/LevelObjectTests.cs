@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Belmera.Common.Events;
 using Belmera.Game.Bonuses;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject.Components.Health;
@@ -17,40 +16,12 @@ namespace Belmera.Tests
 {
     public class LevelObjectTests
     {
-        private static List<T> Listen<T>() where T : BaseEvent
-        {
-            var events = new List<T>();
-            EventManager.Instance.AddEventListener<T>(e => events.Add(e));
-            return events;
-        }
-
-        /// <summary>A level object on an inactive object, with a tag, in the first of the given states.</summary>
-        private static LevelObject Unit(GameObject gameObject, string tag, params string[] states)
-        {
-            var levelObject = Scene.Add<LevelObject>(gameObject, "_currentStateName", states[0], "_tagCollection._tags", new List<string> {tag});
-            for (var i = 0; i < states.Length; i++)
-                Host.Set(levelObject, $"_states[{i}]._name", states[i]);
-            return levelObject;
-        }
-
-        private static T Trigger<T>(object eventType, params object[] fields) where T : ScriptableObject
-        {
-            return Scene.Asset<T>(typeof(T).Name, new object[] {"_eventType", eventType}.Concat(fields).ToArray());
-        }
-
         /// <summary>Fields of transition t of state i: its trigger and one outcome, the target state.</summary>
         private static object[] Transition(int i, int t, Object trigger, string target, params object[] fields)
         {
             var path = $"_states[{i}]._stateTransitions[{t}].";
             return new object[] {path + "_trigger", trigger, path + "_states[0]._targetStateName", target}
                 .Concat(fields.Select((f, n) => n % 2 == 0 ? path + "_states[0]." + f : f)).ToArray();
-        }
-
-        /// <summary>Fields of component state 0: the level object state it covers, then path, value pairs.</summary>
-        private static object[] Covers(string state, params object[] fields)
-        {
-            return new object[] {"_componentStates[0]._levelObjectStatesList._levelObjectStateNames", new List<string> {state}}
-                .Concat(fields.Select((f, n) => n % 2 == 0 ? "_componentStates[0]." + f : f)).ToArray();
         }
 
         private static void Roads()
@@ -78,9 +49,11 @@ namespace Belmera.Tests
             animator.AddState("Idle", 1f, true);
             animator.AddState("Sprout", 1f, false);
             animator.AddState("Grown", 1f, true);
-            var tree = Unit(treeObject, "tree", "sprout", "grown");
-            Scene.Set(tree, "_states[0]._animatorStateName", "Sprout", "_states[1]._animatorStateName", "Grown");
-            Scene.Set(tree, Transition(0, 0, Trigger<LevelObjectTrigger>(LevelObjectEventType.AnimationEnd, "_targetType", TriggerWithLevelObjectType.TriggerOwner), "grown"));
+            // Not Scene.Unit: the animator is to come before the level object.
+            var tree = Scene.Add<LevelObject>(treeObject, "_currentStateName", "sprout", "_tagCollection._tags", new List<string> {"tree"},
+                "_states[0]._name", "sprout", "_states[1]._name", "grown",
+                "_states[0]._animatorStateName", "Sprout", "_states[1]._animatorStateName", "Grown");
+            Scene.Set(tree, Transition(0, 0, Scene.Trigger<LevelObjectTrigger>(LevelObjectEventType.AnimationEnd, "_targetType", TriggerWithLevelObjectType.TriggerOwner), "grown"));
             Scene.Set(tree, Transition(1, 0, Reaches(wood, 5), "stump", "_targetLevelObject", stump, "_transformOffset", new Vector3(1, 0, 0)));
             treeObject.SetActive(true);
 
@@ -111,11 +84,11 @@ namespace Belmera.Tests
             Scene.Level(new LimitedResourceValue[0]);
             var plow = Scene.Asset<Task>("Plow");
             var sow = Scene.Asset<Task>("Sow");
-            var field = Unit(Scene.Object("Field"), "field", "field", "plowed");
+            var field = Scene.Unit("Field", 0, "field", "field", "plowed");
             Scene.Set(field, "_states[0]._tasks", new List<Task> {plow, sow});
-            Scene.Set(field, Transition(0, 0, Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, "_tasks", new List<Task> {plow}), "plowed"));
-            Scene.Set(field, Transition(0, 1, Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, "_tasks", new List<Task> {sow}), "sown"));
-            Scene.Set(field, Transition(1, 0, Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete), "field"));
+            Scene.Set(field, Transition(0, 0, Scene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, "_tasks", new List<Task> {plow}), "plowed"));
+            Scene.Set(field, Transition(0, 1, Scene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, "_tasks", new List<Task> {sow}), "sown"));
+            Scene.Set(field, Transition(1, 0, Scene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete), "field"));
             field.gameObject.SetActive(true);
             Host.Frame();
 
@@ -129,11 +102,11 @@ namespace Belmera.Tests
         public void Job09_Triggers_CountTaggedObjectsEnteringAState()
         {
             Host.Reset();
-            var builtHouses = Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_neededCount", 2,
+            var builtHouses = Scene.Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_neededCount", 2,
                 "_targetType", TriggerWithLevelObjectType.LevelObjectWithTags, "_targetTags._tags", new List<string> {"house"},
                 "_targetLevelObjectState._levelObjectStateNames", new List<string> {"built"});
             var level = Scene.Level(new LimitedResourceValue[0], "_winConditions[0]._trigger", builtHouses);
-            var objects = new[] {"house", "house", "shed"}.Select((tag, i) => Unit(Scene.Object(tag + i, i), tag, "site", "built")).ToArray();
+            var objects = new[] {"house", "house", "shed"}.Select((tag, i) => Scene.Unit(tag + i, i, tag, "site", "built")).ToArray();
             foreach (var o in objects) o.gameObject.SetActive(true);
             Host.Frame();
             var condition = level.LevelConfig.WinConditions.First();
@@ -152,13 +125,13 @@ namespace Belmera.Tests
         public void Triggers_StateExitAndObjectCount()
         {
             Host.Reset();
-            var leftBuilt = Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_onExitFromThatStates", true,
+            var leftBuilt = Scene.Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_onExitFromThatStates", true,
                 "_targetLevelObjectState._levelObjectStateNames", new List<string> {"built"});
-            var noHouses = Trigger<LevelObjectsCountTrigger>(LevelObjectEventType.Disabled, "_tagCollection._tags", new List<string> {"house"},
+            var noHouses = Scene.Trigger<LevelObjectsCountTrigger>(LevelObjectEventType.Disabled, "_tagCollection._tags", new List<string> {"house"},
                 "_levelObjectCount._comparison", "Equal", "_levelObjectCount._value", 0f);
             var level = Scene.Level(new LimitedResourceValue[0], "_dialogs[0]._trigger", leftBuilt, "_dialogs[1]._trigger", noHouses);
-            var houses = new[] {Unit(Scene.Object("House1"), "house", "built", "ruin"), Unit(Scene.Object("House2"), "house", "site", "built")};
-            var shed = Unit(Scene.Object("Shed"), "shed", "site");
+            var houses = new[] {Scene.Unit("House1", 0, "house", "built", "ruin"), Scene.Unit("House2", 0, "house", "site", "built")};
+            var shed = Scene.Unit("Shed", 0, "shed", "site");
             foreach (var o in houses.Append(shed)) o.gameObject.SetActive(true);
             Host.Frame();
             var conditions = level.LevelConfig.Dialogs.ToArray();
@@ -181,15 +154,15 @@ namespace Belmera.Tests
             Host.Reset();
             var rain = Scene.Asset<LevelTimeSpeedBonus>("Rain", "_type", BonusType.Endless);
             var level = Scene.Level(new LimitedResourceValue[0],
-                "_dialogs[0]._trigger", Trigger<BonusTrigger>(BonusEventType.Activated, "_possibleBonuses", new List<Bonus> {rain}),
-                "_dialogs[1]._trigger", Trigger<BonusTrigger>(BonusEventType.Deactivated, "_neededCount", 2));
-            var noHealth = Trigger<HealthComponentTrigger>(HealthComponentEventType.HealthChanged, "_targetType", TriggerWithLevelObjectType.TriggerOwner,
+                "_dialogs[0]._trigger", Scene.Trigger<BonusTrigger>(BonusEventType.Activated, "_possibleBonuses", new List<Bonus> {rain}),
+                "_dialogs[1]._trigger", Scene.Trigger<BonusTrigger>(BonusEventType.Deactivated, "_neededCount", 2));
+            var noHealth = Scene.Trigger<HealthComponentTrigger>(HealthComponentEventType.HealthChanged, "_targetType", TriggerWithLevelObjectType.TriggerOwner,
                 "_healthValue._comparison", "LessOrEqual", "_healthValue._value", 0f);
             var walls = new[] {0f, 3f}.Select(x =>
             {
-                var wall = Unit(Scene.Object("Wall" + x, x), "wall", "standing");
+                var wall = Scene.Unit("Wall" + x, x, "wall", "standing");
                 Scene.Set(wall, Transition(0, 0, noHealth, ""));
-                Scene.Add<HealthComponent>(wall.gameObject, Covers("standing", "_stateType", HealthComponentStateType.DamagedByClick,
+                Scene.Add<HealthComponent>(wall.gameObject, Scene.State(0, "standing", "_stateType", HealthComponentStateType.DamagedByClick,
                     "_maximumHealth", 2f, "_clickDamage", 1f));
                 wall.gameObject.AddComponent<PolygonCollider2D>();
                 wall.gameObject.SetActive(true);
@@ -205,11 +178,9 @@ namespace Belmera.Tests
             rain.Deactivate();
             Assert.True(level.LevelConfig.Dialogs.All(d => d.IsComplete));
 
-            Host.MouseScreenPosition = Camera.main.WorldToScreenPoint(walls[0].transform.position);
             for (var i = 0; i < 2; i++)
             {
-                Host.PressMouse(0);
-                Host.Frame();
+                Scene.Click(walls[0]);
                 Assert.True(walls[1]);
             }
             Assert.False(walls[0]);
@@ -226,8 +197,8 @@ namespace Belmera.Tests
             rock.gameObject.SetActive(true);
             var carts = new[] {"Goal", "Nowhere"}.Select(tag =>
             {
-                var cart = Unit(Scene.Object("Cart" + tag, 1), "cart", "stuck", "free");
-                Scene.Set(cart, Transition(0, 0, Trigger<NavGraphAgentTrigger>(NavGraphEventType.BlockersUpdated,
+                var cart = Scene.Unit("Cart" + tag, 1, "cart", "stuck", "free");
+                Scene.Set(cart, Transition(0, 0, Scene.Trigger<NavGraphAgentTrigger>(NavGraphEventType.BlockersUpdated,
                     "_targetType", TriggerWithLevelObjectType.TriggerOwner, "_targetPointTag", tag), "free"));
                 cart.gameObject.AddComponent<NavGraphAgent>();
                 cart.gameObject.SetActive(true);
@@ -255,11 +226,11 @@ namespace Belmera.Tests
             Scene.Add<NavGraphPoint>(Scene.Object("Base", 0, tag: "Base"), "_radius", 0.5f).gameObject.SetActive(true);
             var spot = Scene.Add<NavGraphPoint>(Scene.Object("Spot", 5), "_radius", 0.5f);
             spot.gameObject.SetActive(true);
-            var field = Unit(Scene.Object("Field", 5), "field", "growing", "ripe");
+            var field = Scene.Unit("Field", 5, "field", "growing", "ripe");
             Scene.Set(field, "_states[0]._tasks", new List<Task> {harvest});
-            Scene.Set(field, Transition(0, 0, Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete,
+            Scene.Set(field, Transition(0, 0, Scene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete,
                 "_targetType", TriggerWithLevelObjectType.TriggerOwner, "_tasks", new List<Task> {harvest}), "ripe"));
-            Scene.Add<WorkComponent>(field.gameObject, Covers("growing", "_stateType", WorkStateType.WorkStartsWithoutWorkers, "_workTime", 1f));
+            Scene.Add<WorkComponent>(field.gameObject, Scene.State(0, "growing", "_stateType", WorkStateType.WorkStartsWithoutWorkers, "_workTime", 1f));
             Host.Set(field.GetComponent<WorkComponent>(), "_workPoints", new[] {spot});
             field.gameObject.AddComponent<PolygonCollider2D>();
             field.gameObject.SetActive(true);
@@ -269,9 +240,7 @@ namespace Belmera.Tests
             level.ModifyResourceCount(wood, 5);
             Assert.True(level.LevelConfig.Dialogs.First().IsComplete);
 
-            Host.MouseScreenPosition = Camera.main.WorldToScreenPoint(field.transform.position);
-            Host.PressMouse(0);
-            Host.Frame();
+            Scene.Click(field);
             Assert.Equal(0f, level.GetResourceCount(wood));
             Assert.Equal("growing", field.CurrentStateName);
             Host.Run(1.5f);
@@ -283,14 +252,14 @@ namespace Belmera.Tests
         {
             Host.Reset();
             var level = Scene.Level(new LimitedResourceValue[0]);
-            var gate = Unit(Scene.Object("Gate"), "gate", "closed", "open");
+            var gate = Scene.Unit("Gate", 0, "gate", "closed", "open");
             gate.gameObject.AddComponent<Animator>().AddState("Swing", 0.5f, true);
             Scene.Set(gate, "_states[0]._animatorStateName", "Swing");
-            Scene.Set(gate, Transition(0, 0, Trigger<LevelTrigger>(LevelEventType.LevelPaused), "open"));
-            Scene.Set(gate, Transition(1, 0, Trigger<LevelTrigger>(LevelEventType.LevelUnPaused), "closed"));
-            var lost = Unit(Scene.Object("Lost"), "gate", "nowhere");
+            Scene.Set(gate, Transition(0, 0, Scene.Trigger<LevelTrigger>(LevelEventType.LevelPaused), "open"));
+            Scene.Set(gate, Transition(1, 0, Scene.Trigger<LevelTrigger>(LevelEventType.LevelUnPaused), "closed"));
+            var lost = Scene.Unit("Lost", 0, "gate", "nowhere");
             Host.Set(lost, "_states[0]._name", "here");
-            var events = Listen<LevelObjectEvent>();
+            var events = Scene.Listen<LevelObjectEvent>();
             gate.gameObject.SetActive(true);
             lost.gameObject.SetActive(true);
             Host.Run(2f);

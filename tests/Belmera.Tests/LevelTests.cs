@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Belmera.Common.Events;
 using Belmera.Common.Profiles;
 using Belmera.Game.Bonuses;
 using Belmera.Game.Level;
@@ -14,19 +13,12 @@ namespace Belmera.Tests
 {
     public class LevelTests
     {
-        private static List<T> Listen<T>() where T : BaseEvent
-        {
-            var events = new List<T>();
-            EventManager.Instance.AddEventListener<T>(e => events.Add(e));
-            return events;
-        }
-
         [Fact]
         public void Job01_LevelFlow_StartPauseAndTimeBonuses()
         {
             Host.Reset();
             var level = Scene.Level(new LimitedResourceValue[0]);
-            var events = Listen<LevelEvent>();
+            var events = Scene.Listen<LevelEvent>();
             Host.Run(1f);
             Assert.True(level.Started);
             Assert.Equal(1f, level.CurrentLevelTime, 3);
@@ -59,7 +51,7 @@ namespace Belmera.Tests
             var worker = Scene.Asset<WorkerResource>("Worker");
             var builder = Scene.Asset<WorkerResource>("Builder", "_alsoCanActAs", new List<WorkerResource> {worker});
             var level = Scene.Level(new[] {Scene.Value(wood, 5, 10), Scene.Value(worker, 1, 5), Scene.Value(builder, 0, 5)});
-            var changes = Listen<ResourceValueEvent>();
+            var changes = Scene.Listen<ResourceValueEvent>();
 
             level.ModifyResourceCount(wood, 20);
             Assert.Equal(10f, level.GetResourceCount(wood));
@@ -110,8 +102,8 @@ namespace Belmera.Tests
                 "_winConditions[0]._cancelTrigger", Reaches(wood, "Less", 5),
                 "_winConditions[1]._trigger", Reaches(stone, "GreaterOrEqual", 3),
                 "_dialogs[0]._trigger", Reaches(wood, "Greater", 0));
-            var conditions = Listen<LevelConditionEvent>();
-            var levelEvents = Listen<LevelEvent>();
+            var conditions = Scene.Listen<LevelConditionEvent>();
+            var levelEvents = Scene.Listen<LevelEvent>();
             var config = level.LevelConfig;
             Host.Frame();
 
@@ -133,14 +125,9 @@ namespace Belmera.Tests
         /// <summary>An inactive level object in one state "idle", with a 1x1 collider.</summary>
         private static LevelObj Building(string name, float x)
         {
-            var levelObject = Scene.Add<LevelObj>(Scene.Object(name, x), "_currentStateName", "idle", "_states[0]._name", "idle");
+            var levelObject = Scene.Unit(name, x, "", "idle");
             levelObject.gameObject.AddComponent<PolygonCollider2D>();
             return levelObject;
-        }
-
-        private static void MouseAt(float x, float y = 0)
-        {
-            Host.MouseScreenPosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
         }
 
         private static Background Ground()
@@ -160,15 +147,15 @@ namespace Belmera.Tests
             var background = Ground();
             var house = Building("House", 3);
             house.gameObject.SetActive(true);
-            var mouse = Listen<LevelMouseEvent>();
+            var mouse = Scene.Listen<LevelMouseEvent>();
 
-            MouseAt(3);
+            Scene.MouseAt(3);
             Host.Frame();
             Host.PressMouse(0);
             Host.Frame();
             Host.ReleaseMouse(0);
             Host.Frame();
-            MouseAt(-3);
+            Scene.MouseAt(-3);
             Host.PressMouse(0);
             Host.Frame();
             Assert.Equal(new (LevelMouseEventType, IOnLevelMouseHandler)[]
@@ -226,10 +213,8 @@ namespace Belmera.Tests
             var spot = Scene.Object("Spot", 2);
             spot.SetActive(true);
             var mill = Building("Mill", 0);
-            Scene.Add<ObjectProducerComponent>(mill.gameObject,
-                "_componentStates[0]._levelObjectStatesList._levelObjectStateNames", new List<string> {"idle"},
-                "_componentStates[0]._time", 2f, "_componentStates[0]._positions", new[] {spot.transform},
-                "_componentStates[0]._objects[0]._producedObject", Host.CreatePrefab("Log"));
+            Scene.Add<ObjectProducerComponent>(mill.gameObject, Scene.State(0, "idle", "_time", 2f, "_positions", new[] {spot.transform},
+                "_objects[0]._producedObject", Host.CreatePrefab("Log")));
             mill.gameObject.SetActive(true);
             Host.ReleaseKey(KeyCode.T);
             Host.Run(1f);
@@ -279,7 +264,7 @@ namespace Belmera.Tests
             var level = Scene.Level(new[] {Scene.Value(wood, 0), Scene.Value(danger, 0)},
                 "_winConditions[0]._trigger", Reaches(wood, "GreaterOrEqual", 10),
                 "_looseConditions[0]._trigger", Reaches(danger, "GreaterOrEqual", 2));
-            var events = Listen<LevelEvent>();
+            var events = Scene.Listen<LevelEvent>();
             Host.Run(1f);
             level.ModifyResourceCount(danger, 1);
             Assert.False(level.Complete);
@@ -326,8 +311,8 @@ namespace Belmera.Tests
             var house = Building("House", 3);
             house.gameObject.SetActive(true);
             Scene.Make<PolygonCollider2D>("Decor").transform.position = new Vector3(3, 0, 0);
-            var mouse = Listen<LevelMouseEvent>();
-            MouseAt(3);
+            var mouse = Scene.Listen<LevelMouseEvent>();
+            Scene.MouseAt(3);
             level.IgnoreMouse = true;
             Host.PressMouse(0);
             Host.Frame();
@@ -340,7 +325,7 @@ namespace Belmera.Tests
             level.Paused = false;
             Host.PressMouse(0);
             Host.Frame();
-            MouseAt(-3);
+            Scene.MouseAt(-3);
             Host.PressMouse(0);
             Host.Frame();
             Assert.Equal(new (LevelMouseEventType, IOnLevelMouseHandler)[]

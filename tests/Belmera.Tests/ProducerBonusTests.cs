@@ -21,16 +21,13 @@ namespace Belmera.Tests
         /// <summary>An inactive level object tagged "mill" in state "run" (also "stop").</summary>
         private static GameObject Mill(string name = "Mill", string tag = "mill")
         {
-            var mill = Scene.Object(name);
-            Scene.Add<LevelObject>(mill, "_currentStateName", "run", "_states[0]._name", "run", "_states[1]._name", "stop",
-                "_tagCollection._tags", new List<string> {tag});
-            return mill;
+            return Scene.Unit(name, 0, tag, "run", "stop").gameObject;
         }
 
         /// <summary>Producer fields for state "run": type, cycle time and what each cycle adds.</summary>
         private static object[] Producing(BaseProducerComponentStateType type, float time, params object[] more)
         {
-            return TaskRuleTests.State(0, new[] {"run"}, new object[] {"_stateType", type, "_time", time}.Concat(more).ToArray());
+            return Scene.State(0, "run", new object[] {"_stateType", type, "_time", time}.Concat(more).ToArray());
         }
 
         [Fact]
@@ -43,8 +40,7 @@ namespace Belmera.Tests
             Scene.Add<ResourceValueProducerComponent>(mill, Producing(BaseProducerComponentStateType.ContinuousProducing, 1,
                 "_resourceValues", new List<ResourceValue> {new ResourceValue {Resource = wood, Count = 2}}));
             mill.SetActive(true);
-            var produced = new List<float>();
-            EventManager.Instance.AddEventListener<ResourceValueProducerComponentEvent>(e => produced.Add(Time.time));
+            var produced = Scene.Listen((ResourceValueProducerComponentEvent e) => Time.time);
 
             Host.Run(2.2f);
             Assert.Equal(5f, level.GetResourceCount(wood));
@@ -69,8 +65,7 @@ namespace Belmera.Tests
                 mill.SetActive(true);
                 return mill.GetComponent<ResourceValueProducerComponent>();
             }).ToArray();
-            var produced = new List<string>();
-            EventManager.Instance.AddEventListener<ResourceValueProducerComponentEvent>(e => produced.Add(e.Target.name));
+            var produced = Scene.Listen((ResourceValueProducerComponentEvent e) => e.Target.name);
 
             Host.Run(0.5f);
             level.gameObject.SetActive(true);
@@ -172,7 +167,7 @@ namespace Belmera.Tests
         {
             var shrine = Mill("Shrine");
             var activator = Scene.Add<BonusActivatorComponent>(shrine,
-                TaskRuleTests.State(0, new[] {"run"}, "_stateType", type, "_bonuses", bonuses.ToList()));
+                Scene.State(0, "run", "_stateType", type, "_bonuses", bonuses.ToList()));
             shrine.SetActive(true);
             return activator;
         }
@@ -208,8 +203,7 @@ namespace Belmera.Tests
             Host.Reset();
             var gold = Scene.Asset<Resource>("Gold");
             var level = Scene.Level(new[] {Scene.Value(gold, 5)});
-            var events = new List<BonusEventType>();
-            EventManager.Instance.AddEventListener<BonusEvent>(e => events.Add(e.EventSubtype));
+            var events = Scene.Listen((BonusEvent e) => e.EventSubtype);
             Scene.Asset<LevelTimeBonus>("Rewind", "_bonusTime", 10f, "_costs[0]._resource", gold, "_costs[0]._resourceCount", 6).Activate();
             Assert.Empty(events);
             Assert.Equal(5f, level.GetResourceCount(gold));

@@ -42,10 +42,11 @@ namespace Belmera.Tests
         {
             var unit = Scene.Object(name, x, y);
             Scene.Add<LevelObject>(unit, "_currentStateName", "go", "_states[0]._name", "go", "_states[1]._name", "rest",
-                "_states[0]._stateTransitions[0]._trigger", TaskRuleTests.Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning),
+                "_states[0]._stateTransitions[0]._trigger", Scene.Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning,
+                    "_targetType", TriggerWithLevelObjectType.TriggerOwner),
                 "_states[0]._stateTransitions[0]._states[0]._targetStateName", "rest");
-            var runner = Scene.Add<RunnerComponent>(unit, TaskRuleTests.State(0, new[] {"go"}, goFields)
-                .Concat(TaskRuleTests.State(1, new[] {"rest"}, "_stateType", RunnerStateType.Idle)).ToArray());
+            var runner = Scene.Add<RunnerComponent>(unit, Scene.State(0, "go", goFields)
+                .Concat(Scene.State(1, "rest", "_stateType", RunnerStateType.Idle)).ToArray());
             Host.Set(runner, "_speedParameters[0]._speed", 4f);
             return runner;
         }
@@ -59,8 +60,7 @@ namespace Belmera.Tests
             Triangle();
             Point("Rock", 5, 0, 0.5f, obstacle: true);
             Point("Goal", 9, 0, 0.5f, "Goal");
-            var events = new List<RunnerComponentEventType>();
-            EventManager.Instance.AddEventListener<RunnerComponentEvent>(e => events.Add(e.EventSubtype));
+            var events = Scene.Listen((RunnerComponentEvent e) => e.EventSubtype);
             var runner = Runner("Walker", 1, 0.3f, "_stateType", RunnerStateType.TaggedWaypoint,
                 "_targetWaypointTag", "Goal", "_clearBackpackOnArrival", true);
             runner.gameObject.SetActive(true);
@@ -117,18 +117,17 @@ namespace Belmera.Tests
         /// <summary>A base in state "open" with its point tagged "Base" at x 9, turning "full" when its trigger counts enough units.</summary>
         private static UnitsBaseComponent Base(float needed)
         {
-            var home = Scene.Object("Home", 9, 0);
-            Scene.Add<LevelObject>(home, "_currentStateName", "open", "_states[0]._name", "open", "_states[1]._name", "full",
-                "_states[0]._stateTransitions[0]._trigger", Scene.Asset<UnitsBaseComponentTrigger>("Crowd",
+            var home = Scene.Unit("Home", 9, "", "open", "full");
+            Scene.Set(home, "_states[0]._stateTransitions[0]._trigger", Scene.Asset<UnitsBaseComponentTrigger>("Crowd",
                     "_targetType", TriggerWithLevelObjectType.TriggerOwner, "_eventType", UnitsBaseComponentEventType.UnitArrived,
                     "_unitsCount._comparison", ValueComparer.ComparisonType.GreaterOrEqual, "_unitsCount._value", needed),
                 "_states[0]._stateTransitions[0]._states[0]._targetStateName", "full");
-            var unitsBase = Scene.Add<UnitsBaseComponent>(home, TaskRuleTests.State(0, new[] {"open", "full"}));
+            var unitsBase = Scene.Add<UnitsBaseComponent>(home.gameObject, Scene.State(0, "open full"));
             var gate = Scene.Object("Gate", 9, 0, "Base");
             gate.transform.SetParent(home.transform, true);
             Scene.Add<NavGraphPoint>(gate, "_radius", 0.5f);
             gate.SetActive(true);
-            home.SetActive(true);
+            home.gameObject.SetActive(true);
             return unitsBase;
         }
 
@@ -139,8 +138,7 @@ namespace Belmera.Tests
             Scene.Level(new LimitedResourceValue[0]);
             Triangle();
             var unitsBase = Base(2);
-            var events = new List<UnitsBaseComponentEventType>();
-            EventManager.Instance.AddEventListener<UnitsBaseComponentEvent>(e => events.Add(e.EventSubtype));
+            var events = Scene.Listen((UnitsBaseComponentEvent e) => e.EventSubtype);
             foreach (var x in new[] {1f, 3f})
                 Runner("Unit" + x, x, 0, "_stateType", RunnerStateType.TaggedWaypoint, "_targetWaypointTag", "Base")
                     .gameObject.SetActive(true);
@@ -158,8 +156,7 @@ namespace Belmera.Tests
             Triangle();
             Point("Cave", 3, 0, 0.5f, "Cave");
             var unitsBase = Base(3);
-            var events = new List<UnitsBaseComponentEventType>();
-            EventManager.Instance.AddEventListener<UnitsBaseComponentEvent>(e => events.Add(e.EventSubtype));
+            var events = Scene.Listen((UnitsBaseComponentEvent e) => e.EventSubtype);
             var runners = new[] {9.4f, 8.6f, 9.6f}.Select(x =>
                 Runner("Unit" + x, x, 0, "_stateType", RunnerStateType.TaggedWaypoint, "_targetWaypointTag", "Cave")).ToArray();
             foreach (var runner in runners) Host.Set(runner.GetComponent<LevelObject>(), "_currentStateName", "rest");
@@ -192,14 +189,14 @@ namespace Belmera.Tests
         /// <summary>A seeker in state "seek" looking for "well" within 1.5 of the point (3, 0) turned with it; "found" on success.</summary>
         private static WaypointSeekerComponent Seeker(float angle)
         {
-            var seekerObject = Scene.Object("Seeker");
-            seekerObject.transform.rotation = Quaternion.Euler(0, 0, angle);
-            Scene.Add<LevelObject>(seekerObject, "_currentStateName", "seek", "_states[0]._name", "seek", "_states[1]._name", "found",
-                "_states[0]._stateTransitions[0]._trigger", TaskRuleTests.Trigger<WaypointSeekerComponentTrigger>(WaypointSeekerComponentEventType.WaypointFound),
+            var levelObject = Scene.Unit("Seeker", 0, "", "seek", "found");
+            levelObject.transform.rotation = Quaternion.Euler(0, 0, angle);
+            Scene.Set(levelObject, "_states[0]._stateTransitions[0]._trigger", Scene.Trigger<WaypointSeekerComponentTrigger>(
+                    WaypointSeekerComponentEventType.WaypointFound, "_targetType", TriggerWithLevelObjectType.TriggerOwner),
                 "_states[0]._stateTransitions[0]._states[0]._targetStateName", "found");
-            var seeker = Scene.Add<WaypointSeekerComponent>(seekerObject, TaskRuleTests.State(0, new[] {"seek"},
+            var seeker = Scene.Add<WaypointSeekerComponent>(levelObject.gameObject, Scene.State(0, "seek",
                 "_targetTags._tags", new List<string> {"well"}, "_seekingRadius", 1.5f, "_seekingPoint", new Vector3(3, 0, 0)));
-            seekerObject.SetActive(true);
+            levelObject.gameObject.SetActive(true);
             return seeker;
         }
 
@@ -220,8 +217,7 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var events = new List<WaypointSeekerComponentEventType>();
-            EventManager.Instance.AddEventListener<WaypointSeekerComponentEvent>(e => events.Add(e.EventSubtype));
+            var events = Scene.Listen((WaypointSeekerComponentEvent e) => e.EventSubtype);
             Thing("FarWell", 0, 3, "well");
             var rock = Thing("Rock", 3, 0, "rock");
             var seeker = Seeker(0);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Belmera.Common.Audio;
-using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
 using Belmera.Game.LevelObject.Components.AudioComponent;
 using Belmera.Game.LevelObject.Components.StatedGameObjects;
@@ -16,25 +15,6 @@ namespace Belmera.Tests
 {
     public class StateComponentTests
     {
-        /// <summary>An inactive level object with named states, starting in the first one.</summary>
-        private static LevelObject Thing(string name, params string[] states)
-        {
-            var levelObject = Scene.Add<LevelObject>(Scene.Object(name), "_currentStateName", states[0]);
-            for (var i = 0; i < states.Length; i++)
-                Host.Set(levelObject, $"_states[{i}]._name", states[i]);
-            return levelObject;
-        }
-
-        /// <summary>Fields of component state i: the level object state it covers, then path, value pairs.</summary>
-        private static object[] State(int i, string levelObjectState, params object[] fields)
-        {
-            var result = new List<object>
-                {$"_componentStates[{i}]._levelObjectStatesList._levelObjectStateNames", new List<string> {levelObjectState}};
-            for (var f = 0; f < fields.Length; f += 2)
-                result.AddRange(new[] {$"_componentStates[{i}].{fields[f]}", fields[f + 1]});
-            return result.ToArray();
-        }
-
         private static GameObject Child(LevelObject parent, string name)
         {
             var child = new GameObject(name);
@@ -48,9 +28,9 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var forge = Thing("Forge", "cold", "lit");
+            var forge = Scene.Unit("Forge", 0, "", "cold", "lit");
             var fire = Child(forge, "Fire");
-            Scene.Add<StatedGameObjectsComponent>(forge.gameObject, State(0, "lit", "_gameObjects", new[] {fire}));
+            Scene.Add<StatedGameObjectsComponent>(forge.gameObject, Scene.State(0, "lit", "_gameObjects", new[] {fire}));
             forge.gameObject.SetActive(true);
             Host.Frame();
             Assert.False(fire.activeSelf);
@@ -66,12 +46,12 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var forge = Thing("Forge", "blazing", "smoking");
+            var forge = Scene.Unit("Forge", 0, "", "blazing", "smoking");
             var fire = Child(forge, "Fire");
             var smoke = Child(forge, "Smoke");
             var component = Scene.Add<StatedGameObjectsComponent>(forge.gameObject,
-                State(0, "blazing", "_gameObjects", new[] {fire, smoke}));
-            Scene.Set(component, State(1, "smoking", "_gameObjects", new[] {smoke}));
+                Scene.State(0, "blazing", "_gameObjects", new[] {fire, smoke}));
+            Scene.Set(component, Scene.State(1, "smoking", "_gameObjects", new[] {smoke}));
             forge.gameObject.SetActive(true);
             Host.Frame();
             Assert.True(fire.activeSelf && smoke.activeSelf);
@@ -82,22 +62,15 @@ namespace Belmera.Tests
             Assert.False(smoke.activeSelf);
         }
 
-        private static List<TweenComponentEventType> TweenEvents()
-        {
-            var events = new List<TweenComponentEventType>();
-            EventManager.Instance.AddEventListener<TweenComponentEvent>(e => events.Add(e.EventSubtype));
-            return events;
-        }
-
         [Fact]
         public void Job22_TweenMovesTheObjectAndReportsStartAndComplete()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var events = TweenEvents();
-            var door = Thing("Door", "closed", "open");
+            var events = Scene.Listen((TweenComponentEvent e) => e.EventSubtype);
+            var door = Scene.Unit("Door", 0, "", "closed", "open");
             var slide = Scene.Asset<MoveTween>("Slide", "_offset", new Vector3(0, 2, 0), "_duration", 1f);
-            Scene.Add<TweenComponent>(door.gameObject, State(0, "open", "_scriptableTween", slide));
+            Scene.Add<TweenComponent>(door.gameObject, Scene.State(0, "open", "_scriptableTween", slide));
             door.gameObject.SetActive(true);
             Host.Frame();
 
@@ -115,11 +88,11 @@ namespace Belmera.Tests
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
-            var events = TweenEvents();
-            var door = Thing("Door", "closed", "open", "stuck");
+            var events = Scene.Listen((TweenComponentEvent e) => e.EventSubtype);
+            var door = Scene.Unit("Door", 0, "", "closed", "open", "stuck");
             var slide = Scene.Asset<MoveTween>("Slide", "_offset", new Vector3(0, 2, 0), "_duration", 1f);
-            var tween = Scene.Add<TweenComponent>(door.gameObject, State(0, "open", "_scriptableTween", slide));
-            Scene.Set(tween, State(1, "stuck"));
+            var tween = Scene.Add<TweenComponent>(door.gameObject, Scene.State(0, "open", "_scriptableTween", slide));
+            Scene.Set(tween, Scene.State(1, "stuck"));
             door.gameObject.SetActive(true);
             Host.Frame();
 
@@ -140,12 +113,12 @@ namespace Belmera.Tests
             Scene.Level(new LimitedResourceValue[0]);
             var bar = Host.CreatePrefab("ProgressBar");
             var icon = Host.CreatePrefab("Icon");
-            var mill = Thing("Mill", "building", "working");
-            var tooltip = Scene.Add<TooltipComponent>(mill.gameObject, State(0, "building", "_tooltipText", "mill.building"));
-            Scene.Set(tooltip, State(1, "working", "_tooltipText", "mill.working"));
-            var positions = Scene.Add<UIElementsPositionsComponent>(mill.gameObject, State(0, "building",
+            var mill = Scene.Unit("Mill", 0, "", "building", "working");
+            var tooltip = Scene.Add<TooltipComponent>(mill.gameObject, Scene.State(0, "building", "_tooltipText", "mill.building"));
+            Scene.Set(tooltip, Scene.State(1, "working", "_tooltipText", "mill.working"));
+            var positions = Scene.Add<UIElementsPositionsComponent>(mill.gameObject, Scene.State(0, "building",
                 "_elementsPositions[0]._elementPrefab", bar, "_elementsPositions[0]._elementPosition", new Vector3(0, 1, 0)));
-            Scene.Set(positions, State(1, "working",
+            Scene.Set(positions, Scene.State(1, "working",
                 "_elementsPositions[0]._elementPrefab", bar, "_elementsPositions[0]._elementPosition", new Vector3(0, 3, 0)));
             mill.gameObject.SetActive(true);
             Host.Frame();
@@ -172,8 +145,8 @@ namespace Belmera.Tests
             var hum = Sound("Hum", 1, loop: true);
             var shout = Sound("Shout", 3, interruptable: true);
             var clang = Sound("Clang", 3);
-            var smithy = Thing("Smithy", "idle", "working");
-            Scene.Add<AudioComponent>(smithy.gameObject, State(0, "working", "_audioDataList", new List<AudioData> {hum, shout, clang}));
+            var smithy = Scene.Unit("Smithy", 0, "", "idle", "working");
+            Scene.Add<AudioComponent>(smithy.gameObject, Scene.State(0, "working", "_audioDataList", new List<AudioData> {hum, shout, clang}));
             smithy.gameObject.SetActive(true);
             Host.Frame();
 

@@ -10,35 +10,26 @@ namespace Belmera.Tests
 {
     public class TaskFlowTests
     {
-        internal static void Click()
-        {
-            Host.PressMouse(0);
-            Host.Frame();
-            Host.ReleaseMouse(0);
-            Host.Frame();
-        }
-
         [Fact]
         public void Job10_ClickedTaskIsWorkedItsFoodCarriedToTheBaseAndTheSiteRegrows()
         {
             Host.Reset();
             var (bush, _, food) = Example.Program.BuildLevel(1);
-            Host.MouseScreenPosition = Camera.main.WorldToScreenPoint(bush.transform.position);
             var queued = new List<TaskInQueue>();
-            var moved = new List<float>();
             EventManager.Instance.AddEventListener<TaskInQueueEvent>(e =>
             {
                 if (e.EventSubtype == TaskManagerEventType.TaskQueued) queued.Add(e.Target);
             });
-            EventManager.Instance.AddEventListener<RunnerBackpackEvent>(e =>
-                moved.Add(Game.Level.Level.Instance.GetResourceCount(food)));
+            var moved = Scene.Listen((RunnerBackpackEvent e) => Game.Level.Level.Instance.GetResourceCount(food));
             var states = new List<string>();
             EventManager.Instance.AddEventListener<LevelObjectEvent>(e =>
             {
                 if (e.Target == bush && e.EventSubtype == LevelObjectEventType.StateChanged) states.Add(bush.CurrentStateName);
             });
 
-            Click();
+            Scene.Click(bush);
+            Host.ReleaseMouse(0);
+            Host.Frame();
 
             Assert.Single(queued);
             Assert.Same(bush, queued[0].Target);

@@ -21,46 +21,31 @@ namespace Belmera.Tests
 {
     public class TaskRuleTests
     {
-        /// <summary>Component state i covering the level object states, then path, value pairs.</summary>
-        internal static object[] State(int i, string[] states, params object[] fields)
-        {
-            var result = new List<object>
-                {$"_componentStates[{i}]._levelObjectStatesList._levelObjectStateNames", states.ToList()};
-            for (var f = 0; f < fields.Length; f += 2)
-                result.AddRange(new[] {$"_componentStates[{i}].{fields[f]}", fields[f + 1]});
-            return result.ToArray();
-        }
-
-        internal static T Trigger<T>(object eventType) where T : ScriptableObject
-        {
-            return Scene.Asset<T>(typeof(T).Name, "_targetType", TriggerWithLevelObjectType.TriggerOwner, "_eventType", eventType);
-        }
-
         /// <summary>
         /// A worker (speed 4) of the resource: "idle" until it gets a task, "toTask" running to it,
         /// "back" to the point tagged "Base" when the task ends, unloading there and idle again.
         /// </summary>
         private static WorkerComponent Worker(string name, float x, WorkerResource resource)
         {
-            var unit = Scene.Object(name, x);
-            Scene.Add<LevelObject>(unit, "_currentStateName", "idle",
-                "_states[0]._name", "idle", "_states[1]._name", "toTask", "_states[2]._name", "back",
-                "_states[0]._stateTransitions[0]._trigger", Trigger<WorkerComponentTrigger>(WorkerComponentEventType.TaskRecieved),
+            var owner = new object[] {"_targetType", TriggerWithLevelObjectType.TriggerOwner};
+            var unit = Scene.Unit(name, x, "", "idle", "toTask", "back");
+            Scene.Set(unit,
+                "_states[0]._stateTransitions[0]._trigger", Scene.Trigger<WorkerComponentTrigger>(WorkerComponentEventType.TaskRecieved, owner),
                 "_states[0]._stateTransitions[0]._states[0]._targetStateName", "toTask",
-                "_states[1]._stateTransitions[0]._trigger", Trigger<WorkerComponentTrigger>(WorkerComponentEventType.TaskComplete),
+                "_states[1]._stateTransitions[0]._trigger", Scene.Trigger<WorkerComponentTrigger>(WorkerComponentEventType.TaskComplete, owner),
                 "_states[1]._stateTransitions[0]._states[0]._targetStateName", "back",
-                "_states[1]._stateTransitions[1]._trigger", Trigger<WorkerComponentTrigger>(WorkerComponentEventType.TaskCancelled),
+                "_states[1]._stateTransitions[1]._trigger", Scene.Trigger<WorkerComponentTrigger>(WorkerComponentEventType.TaskCancelled, owner),
                 "_states[1]._stateTransitions[1]._states[0]._targetStateName", "back",
-                "_states[2]._stateTransitions[0]._trigger", Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning),
+                "_states[2]._stateTransitions[0]._trigger", Scene.Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning, owner),
                 "_states[2]._stateTransitions[0]._states[0]._targetStateName", "idle");
-            Scene.Add<RunnerComponent>(unit, new object[] {"_speedParameters[0]._speed", 4f}
-                .Concat(State(0, new[] {"idle"}, "_stateType", RunnerStateType.Idle))
-                .Concat(State(1, new[] {"toTask"}, "_stateType", RunnerStateType.Task))
-                .Concat(State(2, new[] {"back"}, "_stateType", RunnerStateType.TaggedWaypoint,
+            Scene.Add<RunnerComponent>(unit.gameObject, new object[] {"_speedParameters[0]._speed", 4f}
+                .Concat(Scene.State(0, "idle", "_stateType", RunnerStateType.Idle))
+                .Concat(Scene.State(1, "toTask", "_stateType", RunnerStateType.Task))
+                .Concat(Scene.State(2, "back", "_stateType", RunnerStateType.TaggedWaypoint,
                     "_targetWaypointTag", "Base", "_clearBackpackOnArrival", true)).ToArray());
-            var worker = Scene.Add<WorkerComponent>(unit, State(0, new[] {"idle"}, "_resource", resource)
-                .Concat(State(1, new[] {"toTask", "back"}, "_stateType", WorkerComponentStateType.Busy, "_resource", resource)).ToArray());
-            unit.SetActive(true);
+            var worker = Scene.Add<WorkerComponent>(unit.gameObject, Scene.State(0, "idle", "_resource", resource)
+                .Concat(Scene.State(1, "toTask back", "_stateType", WorkerComponentStateType.Busy, "_resource", resource)).ToArray());
+            unit.gameObject.SetActive(true);
             return worker;
         }
 
@@ -71,16 +56,15 @@ namespace Belmera.Tests
         /// </summary>
         private static WorkComponent Bush(Resource food, Task[] tasks, object[] more, params object[] workFields)
         {
-            var bush = Scene.Object("Bush", 9);
-            Scene.Add<LevelObject>(bush, "_currentStateName", "ripe", "_tagCollection._tags", new List<string> {"bush"},
-                "_states[0]._name", "ripe", "_states[1]._name", "picked", "_states[2]._name", "dry",
-                "_states[0]._tasks", tasks.ToList(),
-                "_states[0]._stateTransitions[0]._trigger", Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete),
+            var bush = Scene.Unit("Bush", 9, "bush", "ripe", "picked", "dry");
+            Scene.Set(bush, "_states[0]._tasks", tasks.ToList(),
+                "_states[0]._stateTransitions[0]._trigger", Scene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete,
+                    "_targetType", TriggerWithLevelObjectType.TriggerOwner),
                 "_states[0]._stateTransitions[0]._states[0]._targetStateName", "picked");
-            Scene.Set(bush.GetComponent<LevelObject>(), more ?? new object[0]);
-            bush.AddComponent<PolygonCollider2D>();
+            Scene.Set(bush, more ?? new object[0]);
+            bush.gameObject.AddComponent<PolygonCollider2D>();
             var gift = new List<ResourceValue> {new ResourceValue {Resource = food, Count = 2}};
-            var work = Scene.Add<WorkComponent>(bush, State(0, new[] {"ripe"}, new object[]
+            var work = Scene.Add<WorkComponent>(bush.gameObject, Scene.State(0, "ripe", new object[]
             {
                 "_workTime", 1f, "_resourceValuesForWorkers[0]._resourceValues", gift,
                 "_resourceValuesForWorkers[1]._resourceValues", gift
@@ -89,7 +73,7 @@ namespace Belmera.Tests
             workPoint.transform.SetParent(bush.transform, true);
             Scene.Add<NavGraphPoint>(workPoint, "_radius", 0.5f);
             workPoint.SetActive(true);
-            bush.SetActive(true);
+            bush.gameObject.SetActive(true);
             return work;
         }
 
@@ -101,19 +85,7 @@ namespace Belmera.Tests
             return task;
         }
 
-        private static void Click(Component target)
-        {
-            Host.MouseScreenPosition = Camera.main.WorldToScreenPoint(target.transform.position);
-            Host.PressMouse(0);
-            Host.Frame();
-        }
-
-        private static List<string> TaskEvents()
-        {
-            var events = new List<string>();
-            EventManager.Instance.AddEventListener<TaskInQueueEvent>(e => events.Add(e.Target.Task.name + " " + e.EventSubtype));
-            return events;
-        }
+        private static List<string> TaskEvents() => Scene.Listen((TaskInQueueEvent e) => e.Target.Task.name + " " + e.EventSubtype);
 
         [Fact]
         public void Task_FirstAllowedAffordableTaskIsChargedItsCostsReducedByBonusesPlusAreaCosts()
@@ -130,9 +102,9 @@ namespace Belmera.Tests
             RoadTests.Triangle();
             Worker("Worker", 1, hand);
             var bush = Bush(gold, new[] {banned, pricey, gather}, null);
-            Scene.Add<TaskCostModifierComponent>(bush.gameObject, State(0, new[] {"ripe"}));
-            var area = Scene.Add<LevelObject>(Scene.Object("Market", 8), "_currentStateName", "on", "_states[0]._name", "on");
-            Scene.Add<TaskCostModifierAreaComponent>(area.gameObject, State(0, new[] {"on"},
+            Scene.Add<TaskCostModifierComponent>(bush.gameObject, Scene.State(0, "ripe"));
+            var area = Scene.Unit("Market", 8, "", "on");
+            Scene.Add<TaskCostModifierAreaComponent>(area.gameObject, Scene.State(0, "on",
                 "_stateType", AbstractAreaComponentStateType.ObjectsInArea, "_affectedObjectsTags._tags", new List<string> {"bush"},
                 "_areas[0]._areaRadius", 2f, "_additionalCosts[0]._resource", wood, "_additionalCosts[0]._resourceCount", 3));
             area.gameObject.SetActive(true);
@@ -141,8 +113,8 @@ namespace Belmera.Tests
             var events = TaskEvents();
             Host.Run(0.1f);
 
-            Click(bush);
-            Click(bush);
+            Scene.Click(bush);
+            Scene.Click(bush);
             Assert.Equal(new[] {"Gather TaskQueued"}, events);
             Assert.Equal(8f, level.GetResourceCount(gold));
             Assert.Equal(1f, level.GetResourceCount(wood));
@@ -170,7 +142,7 @@ namespace Belmera.Tests
             var bush = Bush(food, new[] {Task("Gather", hand, 1)}, null, "_stateType", WorkStateType.WorkStartsWithOneWorker);
             Host.Run(0.1f);
 
-            Click(bush);
+            Scene.Click(bush);
             Assert.Equal(new[] {"Hunter"}, received);
             Assert.Equal(2f, level.GetResourceCount(hand));
         }
@@ -218,7 +190,7 @@ namespace Belmera.Tests
             EventManager.Instance.AddEventListener<TaskInQueueEvent>(e => times[e.EventSubtype] = Time.time);
             Host.Run(0.1f);
 
-            Click(bush);
+            Scene.Click(bush);
             Host.Run(6);
             Assert.Equal(startedAt, times[TaskManagerEventType.TaskStarted], 0.02f);
             Assert.Equal(completedAt, times[TaskManagerEventType.TaskComplete], 0.02f);
@@ -247,11 +219,11 @@ namespace Belmera.Tests
                     "_eventType", TaskManagerEventType.TaskComplete, "_tasks", new List<Task> {fill}),
                 "_states[3]._stateTransitions[0]._states[0]._targetStateName", "picked"
             }, "_stateType", WorkStateType.WorkStartsWithOneWorker);
-            Scene.Set(bush, State(1, new[] {"dug"}, "_workTime", 1f, "_stateType", WorkStateType.WorkStartsWithOneWorker));
+            Scene.Set(bush, Scene.State(1, "dug", "_workTime", 1f, "_stateType", WorkStateType.WorkStartsWithOneWorker));
             var events = TaskEvents();
             Host.Run(0.1f);
 
-            Click(bush);
+            Scene.Click(bush);
             Host.Run(1);
             bush.LevelObject.CurrentStateName = "dry";
             Assert.True(Host.RunUntil(() => worker.LevelObject.CurrentStateName == "idle", 5));
@@ -261,7 +233,7 @@ namespace Belmera.Tests
 
             bush.LevelObject.CurrentStateName = "ripe";
             Host.Frame();
-            Click(bush);
+            Scene.Click(bush);
             Assert.True(Host.RunUntil(() => bush.LevelObject.CurrentStateName == "picked", 15));
             Assert.Equal(new[] {"Dig TaskQueued", "Dig TaskStarted", "Dig TaskComplete", "Fill TaskQueued", "Fill TaskStarted",
                 "Fill TaskComplete"}, events.Skip(2));
