@@ -114,6 +114,7 @@ namespace Belmera.Tests
             objects[2].CurrentStateName = "built";
             objects[0].CurrentStateName = "built";
             objects[0].CurrentStateName = "built";
+            objects[0].gameObject.SetActive(false);
             Assert.Equal(1, condition.CurrentCount);
             Assert.False(level.Complete);
             objects[1].CurrentStateName = "built";
@@ -125,7 +126,7 @@ namespace Belmera.Tests
         public void Triggers_StateExitAndObjectCount()
         {
             Host.Reset();
-            var leftBuilt = Scene.Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_onExitFromThatStates", true,
+            var leftBuilt = Scene.Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_onExitFromThatStates", true, "_neededCount", 2,
                 "_targetLevelObjectState._levelObjectStateNames", new List<string> {"built"});
             var noHouses = Scene.Trigger<LevelObjectsCountTrigger>(LevelObjectEventType.Disabled, "_tagCollection._tags", new List<string> {"house"},
                 "_levelObjectCount._comparison", "Equal", "_levelObjectCount._value", 0f);
@@ -146,6 +147,7 @@ namespace Belmera.Tests
             Assert.False(conditions[1].IsComplete);
             houses[1].gameObject.SetActive(false);
             Assert.True(conditions[1].IsComplete);
+            Assert.True(conditions[0].IsComplete);
         }
 
         [Fact]
@@ -210,6 +212,9 @@ namespace Belmera.Tests
             rock.gameObject.SetActive(false);
             Assert.Equal("free", carts[0].CurrentStateName);
             Assert.Equal("stuck", carts[1].CurrentStateName);
+            carts[0].CurrentStateName = "stuck";
+            Host.Frame();
+            Assert.Equal("free", carts[0].CurrentStateName);
         }
 
         [Fact]
@@ -221,7 +226,6 @@ namespace Belmera.Tests
             var available = Scene.Asset<TaskAvailableTrigger>("Available", "_targetLevelObjectTags._tags", new List<string> {"field"},
                 "_task", harvest, "_baseTag", "Base");
             var level = Scene.Level(new[] {Scene.Value(wood, 0)}, "_dialogs[0]._trigger", available);
-            Scene.Make<TaskManager>("TaskManager");
             Roads();
             Scene.Add<NavGraphPoint>(Scene.Object("Base", 0, tag: "Base"), "_radius", 0.5f).gameObject.SetActive(true);
             var spot = Scene.Add<NavGraphPoint>(Scene.Object("Spot", 5), "_radius", 0.5f);
@@ -233,11 +237,11 @@ namespace Belmera.Tests
             Scene.Add<WorkComponent>(field.gameObject, Scene.State(0, "growing", "_stateType", WorkStateType.WorkStartsWithoutWorkers, "_workTime", 1f));
             Host.Set(field.GetComponent<WorkComponent>(), "_workPoints", new[] {spot});
             field.gameObject.AddComponent<PolygonCollider2D>();
+            Host.Frame();
+            level.ModifyResourceCount(wood, 5);
+            Assert.False(level.LevelConfig.Dialogs.First().IsComplete);
             field.gameObject.SetActive(true);
             Host.Frame();
-            Host.Frame();
-            Assert.False(level.LevelConfig.Dialogs.First().IsComplete);
-            level.ModifyResourceCount(wood, 5);
             Assert.True(level.LevelConfig.Dialogs.First().IsComplete);
 
             Scene.Click(field);

@@ -271,6 +271,7 @@ namespace Belmera.Tests
             level.ModifyResourceCount(danger, 1);
             Host.Run(1f);
             Assert.True(level.Complete);
+            level.ModifyResourceCount(wood, 10);
             Assert.Equal(LevelEventType.LevelFailed, events.Last().EventSubtype);
             Assert.Equal(1f, level.CurrentLevelTime, 3);
         }

@@ -204,7 +204,8 @@ namespace Belmera.Tests
             var gold = Scene.Asset<Resource>("Gold");
             var level = Scene.Level(new[] {Scene.Value(gold, 5)});
             var events = Scene.Listen((BonusEvent e) => e.EventSubtype);
-            Scene.Asset<LevelTimeBonus>("Rewind", "_bonusTime", 10f, "_costs[0]._resource", gold, "_costs[0]._resourceCount", 6).Activate();
+            var rewind = Scene.Asset<LevelTimeBonus>("Rewind", "_bonusTime", 10f, "_costs[0]._resource", gold, "_costs[0]._resourceCount", 6);
+            rewind.Activate();
             Assert.Empty(events);
             Assert.Equal(5f, level.GetResourceCount(gold));
 
@@ -213,10 +214,11 @@ namespace Belmera.Tests
             var runner = RoadTests.Runner("Runner", 1, 0, "_stateType", RunnerStateType.TaggedWaypoint, "_targetWaypointTag", "Goal");
             Host.Set(runner.GetComponent<LevelObject>(), "_tagCollection._tags", new List<string> {"runner"});
             runner.gameObject.SetActive(true);
-            var activator = Shrine(BonusActivatorComponentStateType.KeepActive,
+            var activator = Shrine(BonusActivatorComponentStateType.KeepActive, rewind,
                 TaskRuleTests.Bonus<RunnerSpeedBonus>("runner", "go", "_speedModifier", 2f));
             Assert.True(Host.RunUntil(() => runner.LevelObject.CurrentStateName == "rest", 1.1f));
             Assert.Equal(8.5f, runner.transform.position.x, 3);
+            Assert.IsType<RunnerSpeedBonus>(Assert.Single(activator.ActiveBonuses));
             activator.LevelObject.CurrentStateName = "stop";
             Assert.Single(level.GetBonuses<RunnerSpeedBonus>());
             Assert.Equal(new[] {BonusEventType.Activated}, events);

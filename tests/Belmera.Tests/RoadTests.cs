@@ -114,6 +114,33 @@ namespace Belmera.Tests
             Assert.Equal(1f, level.GetResourceCount(stone));
         }
 
+        [Fact]
+        public void Road_VerticalEdgeHoldsPointsAndObstacles()
+        {
+            Host.Reset();
+            Scene.Level(new LimitedResourceValue[0]);
+            Scene.Make<NavGraph>("Roads", "_vertices", new[] {new Vector2(0, 0), new Vector2(6, 0), new Vector2(6, 6)},
+                "_edges[0]._vertex2", 1, "_edges[0]._length", 6f, "_edges[0]._relatedEdges", new[] {1},
+                "_edges[1]._vertex1", 1, "_edges[1]._vertex2", 2, "_edges[1]._length", 6f, "_edges[1]._relatedEdges", new[] {0});
+            Point("Well", 6, 2, 0.5f, "Well");
+            Point("Home", 2, 0, 0.5f, "Home");
+            Point("Rock", 6, 4, 0.5f, obstacle: true);
+            var events = new List<string>();
+            EventManager.Instance.AddEventListener<RunnerComponentEvent>(e =>
+            {
+                if (e.EventSubtype != RunnerComponentEventType.Moved) events.Add(e.Target.name + " " + e.EventSubtype);
+            });
+            var toWell = Runner("ToWell", 0.5f, 0, "_stateType", RunnerStateType.TaggedWaypoint, "_targetWaypointTag", "Well");
+            var walledIn = Runner("WalledIn", 6, 5.5f, "_stateType", RunnerStateType.TaggedWaypoint, "_targetWaypointTag", "Home");
+            toWell.gameObject.SetActive(true);
+            walledIn.gameObject.SetActive(true);
+
+            Host.Run(3);
+            Assert.Equal(new Vector3(6, 1.5f, 0), toWell.transform.position);
+            Assert.Contains("ToWell CompleteRunning", events);
+            Assert.Equal(new[] {"WalledIn TargetWaypointNotFound"}, events.Where(e => e.StartsWith("WalledIn")));
+        }
+
         /// <summary>A base in state "open" with its point tagged "Base" at x 9, turning "full" when its trigger counts enough units.</summary>
         private static UnitsBaseComponent Base(float needed)
         {

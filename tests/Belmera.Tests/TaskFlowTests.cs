@@ -14,7 +14,7 @@ namespace Belmera.Tests
         public void Job10_ClickedTaskIsWorkedItsFoodCarriedToTheBaseAndTheSiteRegrows()
         {
             Host.Reset();
-            var (bush, _, food) = Example.Program.BuildLevel(1);
+            var (bush, _, food) = Example.Program.BuildLevel(2);
             var queued = new List<TaskInQueue>();
             EventManager.Instance.AddEventListener<TaskInQueueEvent>(e =>
             {
@@ -27,6 +27,7 @@ namespace Belmera.Tests
                 if (e.Target == bush && e.EventSubtype == LevelObjectEventType.StateChanged) states.Add(bush.CurrentStateName);
             });
 
+            Scene.Click(bush);
             Scene.Click(bush);
             Host.ReleaseMouse(0);
             Host.Frame();

@@ -149,7 +149,7 @@ namespace Belmera.Game.Level {
         /// ends the level. A later CancelComplete does not clear _complete.
         /// </summary>
         private void OnLevelConditionEvent(LevelConditionEvent levelConditionEvent) {
-            if (levelConditionEvent.EventSubtype != LevelConditionEventType.Complete) {
+            if (_complete || levelConditionEvent.EventSubtype != LevelConditionEventType.Complete) {
                 return;
             }
 

@@ -34,10 +34,14 @@ namespace Belmera.Game.LevelObject
                 return;
             }
 
+            // A disabled object is in none of the states, whatever state name it still holds.
+            var fits = triggerEvent.EventSubtype != LevelObjectEventType.Disabled
+                && Trigger.EventFitsConditions(triggerEvent, this);
+
             // An object that was waiting and no longer matches has left the state, so it counts
             // once.
             if(_levelObjectsWaitingForExit.Contains(triggerEvent.Target)
-                && !Trigger.EventFitsConditions(triggerEvent, this))
+                && !fits)
             {
                 _levelObjectsWaitingForExit.Remove(triggerEvent.Target);
                 IncreaseCount();
@@ -45,7 +49,7 @@ namespace Belmera.Game.LevelObject
                 return;
             }
 
-            if (!Trigger.EventFitsConditions(triggerEvent, this))
+            if (!fits)
             {
                 return;
             }

@@ -85,6 +85,16 @@ namespace Belmera.Game.NavGraph
                 
                 Vector2 vertex1 = _vertices[edge.Vertex1];
                 Vector2 vertex2 = _vertices[edge.Vertex2];
+                Vector2 edgeCenter = center;
+
+                // A vertical edge has no slope, so it is worked out with x and y swapped; positions
+                // along the edge come out the same.
+                if (vertex1.x == vertex2.x)
+                {
+                    vertex1 = new Vector2(vertex1.y, vertex1.x);
+                    vertex2 = new Vector2(vertex2.y, vertex2.x);
+                    edgeCenter = new Vector2(center.y, center.x);
+                }
 
                 // Line through the edge as y = a*x + b; substituting it into the circle equation
                 // gives A*x^2 + B*x + C = 0.
@@ -92,8 +102,8 @@ namespace Belmera.Game.NavGraph
                 float b = vertex1.y - a * vertex1.x;
 
                 float A = 1 + a * a;
-                float B = 2 * a * b - 2 * center.x - 2 * a * center.y;
-                float C = center.x * center.x + b * b + center.y * center.y - 2 * b * center.y - radius * radius;
+                float B = 2 * a * b - 2 * edgeCenter.x - 2 * a * edgeCenter.y;
+                float C = edgeCenter.x * edgeCenter.x + b * b + edgeCenter.y * edgeCenter.y - 2 * b * edgeCenter.y - radius * radius;
 
                 // A negative discriminant means the whole line misses the circle, so the edge is
                 // left alone.

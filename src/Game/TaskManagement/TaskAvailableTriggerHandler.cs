@@ -54,8 +54,10 @@ namespace Belmera.Game.TaskManagement
         
         private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
         {
-            // Only state changes matter, since they can change which tasks an object offers.
-            if (levelObjectEvent.EventSubtype != LevelObjectEventType.StateChanged)
+            // Only state changes and enabling matter: they can change which tasks an object offers,
+            // and an object joins the level's objects when it is enabled.
+            if (levelObjectEvent.EventSubtype != LevelObjectEventType.StateChanged
+                && levelObjectEvent.EventSubtype != LevelObjectEventType.Enabled)
             {
                 return;
             }

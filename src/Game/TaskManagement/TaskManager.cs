@@ -63,13 +63,14 @@ namespace Belmera.Game.TaskManagement
 
         /// <summary>
         /// Queues the task on its target when every cost is available. Resource costs are charged
-        /// at once; worker costs are only checked, and become slots for workers.
+        /// at once; worker costs are only checked, and become slots for workers. A target holds one
+        /// queued task at a time.
         /// </summary>
         public void AddTask(Task task, LevelObject.LevelObject initiator)
         {
             LevelObject.LevelObject target = GetTaskTarget(task, initiator);
 
-            if (target == null)
+            if (target == null || _tasksInQueue.Any(queued => queued.Target == target))
             {
                 return;
             }

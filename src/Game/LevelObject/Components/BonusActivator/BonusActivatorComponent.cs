@@ -32,6 +32,10 @@ namespace Belmera.Game.LevelObject.Components.BonusActivator {
 		/// </summary>
 		protected override void OnActivationComplete() {
 			foreach (var bonus in CurrentState.Bonuses) {
+				// Activate refuses a bonus whose costs are not available, so it is not active.
+				if (!bonus.CostsAvailable())
+					continue;
+
 				bonus.Activate();
 				ActiveBonuses.Add(bonus);
 			}

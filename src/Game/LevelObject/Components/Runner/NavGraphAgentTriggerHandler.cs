@@ -46,7 +46,7 @@ namespace Belmera.Game.LevelObject.Components.Runner {
 		}
 
 		public override void Start() {
-			SceneSingleton<EventManager>.Instance.AddEventListener<NavGraphEvent>(OnEvent);
+			base.Start();
 			CheckPath();
 		}
 
