@@ -116,8 +116,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            if (t == null || !t.IsPlaying || t.IsOwned || t == this)
-                return this;
             t.IsOwned = true;
             _parts.Add(t);
             return this;

@@ -9,16 +9,7 @@ namespace UnityEngine
         internal bool _live;       // OnEnable was sent and OnDisable not yet
         internal bool _started;    // Start was sent (or skipped: it has none)
 
-        public bool enabled
-        {
-            get { return _enabled; }
-            set
-            {
-                if (_enabled == value) return;
-                _enabled = value;
-                Host.Refresh(this);
-            }
-        }
+        public bool enabled { get { return _enabled; } }
 
         public bool isActiveAndEnabled { get { return _live && !_destroyed; } }
     }

@@ -24,13 +24,6 @@ namespace UnityEngine
             new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f),
         };
 
-        /// <summary>The corners in local space (a copy); a 1x1 square around the object until set.</summary>
-        public Vector2[] points
-        {
-            get { return (Vector2[])_points.Clone(); }
-            set { _points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
         internal override bool OverlapPoint(Vector2 point)
         {
             int count = _points.Length;

@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool _isAsset;   // made by Host.CreatePrefab: outside the scene
         Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool isAsset)
@@ -68,9 +66,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == null) throw new ArgumentNullException(nameof(componentType));
-            if (!typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-                throw new ArgumentException("AddComponent: " + componentType.FullName + " is not a concrete Component type");
             if (componentType == typeof(Transform)) return _transform;
 
             Type disallowing = DisallowingType(componentType);

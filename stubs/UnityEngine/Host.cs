@@ -82,8 +82,6 @@ namespace UnityEngine
         /// <summary>One frame; see shared/engine.md for the order of its steps.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
         {
-            if (deltaTime < 0f || float.IsNaN(deltaTime)) throw new ArgumentOutOfRangeException(nameof(deltaTime));
-
             // 1. time
             Time.s_frameCount++;
             Time.s_unscaledDeltaTime = deltaTime;
@@ -125,7 +123,6 @@ namespace UnityEngine
         /// <summary>Frames until that much unscaled time has passed.</summary>
         public static void Run(float seconds, float deltaTime = 1f / 60f)
         {
-            if (deltaTime <= 0f) throw new ArgumentOutOfRangeException(nameof(deltaTime));
             double elapsed = 0;
             while (elapsed < seconds - 1e-6)
             {
@@ -137,8 +134,6 @@ namespace UnityEngine
         /// <summary>Frames until done() (checked before the first frame and after each); false when maxSeconds of unscaled time ran out first.</summary>
         public static bool RunUntil(Func<bool> done, float maxSeconds, float deltaTime = 1f / 60f)
         {
-            if (done == null) throw new ArgumentNullException(nameof(done));
-            if (deltaTime <= 0f) throw new ArgumentOutOfRangeException(nameof(deltaTime));
             if (done()) return true;
             double elapsed = 0;
             while (elapsed < maxSeconds - 1e-6)
@@ -184,16 +179,10 @@ namespace UnityEngine
         /// <summary>What Resources.Load&lt;T&gt;(path) returns.</summary>
         public static void AddResource(string path, Object asset)
         {
-            if (path == null) throw new ArgumentNullException(nameof(path));
             Resources.s_assets[path] = asset;
         }
 
         /// <summary>All behaviours of scene objects (not destroyed; enabled or not, on active objects or not), in creation order.</summary>
-        internal static IEnumerable<Behaviour> LiveBehaviours()
-        {
-            return SceneBehaviours();
-        }
-
         static List<Behaviour> SceneBehaviours()
         {
             var result = new List<Behaviour>();
@@ -297,28 +286,13 @@ namespace UnityEngine
 
         // ---------- Instantiate ----------
 
+        /// <summary>A scene copy of a GameObject, or of a component's GameObject (then the copy's component).</summary>
         internal static Object Clone(Object original, Transform parent)
         {
-            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return CloneHierarchy(go, parent, out _);
-            if (original is Component component)
-            {
-                CloneHierarchy(component._gameObject, parent, out Dictionary<Object, Object> map);
-                return map[component];
-            }
-
-            Type type = original.GetType();
-            Object copy = (Object)Serializer.New(type); // made without a constructor where there is no parameterless one
-            copy._id = Object.NextId();
-            Serializer.CopyInto(original, copy, o => o);
-            copy.name = original.name + "(Clone)";
-            if (copy is ScriptableObject)
-            {
-                Serializer.ApplyDefaults(copy);
-                CallMessage(copy, "Awake");
-                CallMessage(copy, "OnEnable");
-            }
-            return copy;
+            var component = (Component)original;
+            CloneHierarchy(component._gameObject, parent, out Dictionary<Object, Object> map);
+            return map[component];
         }
 
         static GameObject CloneHierarchy(GameObject original, Transform parent, out Dictionary<Object, Object> map)
@@ -401,9 +375,6 @@ namespace UnityEngine
                 case GameObject go:
                     DestroyGameObject(go);
                     break;
-                case Transform _:
-                    Debug.LogError("Destroying the transform component is not allowed.");
-                    break;
                 case Component component:
                     DestroyComponent(component);
                     break;
@@ -480,7 +451,6 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (routine == null) throw new ArgumentNullException(nameof(routine));
             GameObject go = owner._gameObject;
             if (owner._destroyed || go == null || !go.IsInScene || !go.activeInHierarchy)
             {

@@ -55,7 +55,7 @@ namespace UnityEngine
         public static void DrawGizmos()
         {
             s_gizmos.Clear();
-            foreach (Behaviour behaviour in LiveBehaviours())
+            foreach (Behaviour behaviour in SceneBehaviours())
             {
                 if (!behaviour.enabled || !behaviour.gameObject.activeInHierarchy) continue;
                 UnityEngine.Gizmos.color = Color.white;

@@ -1,20 +1,12 @@
 // Plain stand-in for the Unity engine, so that the game's scripts can run here.
 namespace UnityEngine
 {
-    /// <summary>Keys of the keyboard (characters keep their ASCII codes, letters the lower-case ones).</summary>
+    /// <summary>Keys of the keyboard that the game reads (letters keep their lower-case ASCII codes).</summary>
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        C = 99,
+        S = 115,
+        T = 116,
+        W = 119,
     }
 }

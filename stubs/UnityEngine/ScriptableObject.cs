@@ -13,9 +13,6 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
-            if (type == null) throw new ArgumentNullException(nameof(type));
-            if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
-                throw new ArgumentException("Cannot create a ScriptableObject of type " + type.FullName);
             var instance = (ScriptableObject)Activator.CreateInstance(type, true);
             Serializer.ApplyDefaults(instance);
             Host.CallMessage(instance, "Awake");

@@ -263,15 +263,6 @@ namespace UnityEngine
                 foreach (object item in (IList)value) copy.Add(CopyAny(item, remap, memo, depth + 1));
                 return copy;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
-            {
-                object comparer = t.GetProperty("Comparer").GetValue(value);
-                var copy = (IDictionary)Activator.CreateInstance(t, comparer);
-                memo[value] = copy;
-                foreach (DictionaryEntry entry in (IDictionary)value)
-                    copy[entry.Key] = CopyAny(entry.Value, remap, memo, depth + 1);
-                return copy;
-            }
             if (t.Assembly == s_engineAssembly || IsSerializableUserType(t))
             {
                 object copy = RuntimeHelpers.GetUninitializedObject(t);
@@ -311,22 +302,15 @@ namespace UnityEngine
                 int bracket = rest.IndexOf('[');
                 string name = bracket < 0 ? rest : rest.Substring(0, bracket);
                 if (name.Length == 0) throw new ArgumentException("Bad path part '" + part + "'");
-                if (bracket < 0)
+                int index = -1;
+                if (bracket >= 0)
                 {
-                    segments.Add(new Segment { Name = name, Index = -1 });
-                    continue;
-                }
-                // name[i] or name[i][j]: the second index applies to the element itself
-                bool first = true;
-                while (bracket >= 0)
-                {
+                    // name[i]
                     int close = rest.IndexOf(']', bracket);
                     if (close < 0) throw new ArgumentException("Bad path part '" + part + "'");
-                    int index = int.Parse(rest.Substring(bracket + 1, close - bracket - 1).Trim());
-                    segments.Add(new Segment { Name = first ? name : null, Index = index });
-                    first = false;
-                    bracket = close + 1 < rest.Length && rest[close + 1] == '[' ? close + 1 : -1;
+                    index = int.Parse(rest.Substring(bracket + 1, close - bracket - 1).Trim());
                 }
+                segments.Add(new Segment { Name = name, Index = index });
             }
             return segments;
         }
@@ -335,7 +319,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null; t = t.BaseType)
             {
-                FieldInfo f = t.GetField(name, DeclaredInstance) ?? t.GetField("<" + name + ">k__BackingField", DeclaredInstance);
+                FieldInfo f = t.GetField(name, DeclaredInstance);
                 if (f != null) return f;
             }
             return null;
@@ -357,21 +341,13 @@ namespace UnityEngine
                     return;
                 }
                 object child = field.GetValue(container) ?? MakeForPath(field.FieldType, path);
-                child = Descend(child, field.FieldType, segments, i + 1, value, path);
+                SetIn(child, segments, i + 1, value, path); // boxed structs change in place
                 field.SetValue(container, child);
                 return;
             }
             object collection = field.GetValue(container);
             collection = SetElement(collection, field.FieldType, segments, i, value, path);
             field.SetValue(container, collection);
-        }
-
-        /// <summary>Goes on into child (segments[i] names a field of it, or indexes it when its Name is null).</summary>
-        static object Descend(object child, Type childType, List<Segment> segments, int i, object value, string path)
-        {
-            if (segments[i].Name == null) return SetElement(child, childType, segments, i, value, path);
-            SetIn(child, segments, i, value, path); // boxed structs change in place
-            return child;
         }
 
         /// <summary>segments[i].Index indexes collection (array or List); returns the collection, grown where needed.</summary>
@@ -407,7 +383,8 @@ namespace UnityEngine
         {
             if (i == segments.Count - 1) return ConvertTo(value, element, path);
             object child = current ?? MakeForPath(element, path);
-            return Descend(child, element, segments, i + 1, value, path);
+            SetIn(child, segments, i + 1, value, path); // boxed structs change in place
+            return child;
         }
 
         static object MakeForPath(Type type, string path)

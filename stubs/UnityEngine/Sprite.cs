@@ -1,24 +1,20 @@
 // Plain stand-in for the Unity engine, so that the game's scripts can run here.
 namespace UnityEngine
 {
-    /// <summary>A part (rect) of a texture, drawn with its pivot at the object's position.</summary>
+    /// <summary>A part (rect) of a texture: only the rect is kept here.</summary>
     public sealed class Sprite : Object
     {
         Sprite() { }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        /// <summary>A sprite of the rect of texture; pivot is relative (0..1) to the rect.</summary>
+        /// <summary>A sprite of the rect of texture, named as the texture.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return new Sprite
             {
                 name = texture == null ? "" : texture.name,
-                texture = texture,
                 rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
             };
         }
     }

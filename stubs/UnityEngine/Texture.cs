@@ -10,23 +10,17 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
-        public TextureFormat format { get; private set; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
         ARGB32 = 5,
-        RGB24 = 3,
-        RGBA32 = 4,
     }
 }

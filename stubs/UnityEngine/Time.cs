@@ -20,14 +20,8 @@ namespace UnityEngine
         public static float timeScale
         {
             get { return s_timeScale; }
-            set
-            {
-                if (value < 0f) throw new System.ArgumentOutOfRangeException(nameof(value), "Time.timeScale can't be negative");
-                s_timeScale = value;
-            }
+            set { s_timeScale = value; }
         }
-
-        public static int frameCount { get { return s_frameCount; } }
 
         internal static void Reset()
         {

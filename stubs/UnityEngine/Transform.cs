@@ -1,5 +1,4 @@
 // Plain stand-in for the Unity engine, so that the game's scripts can run here.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +8,7 @@ namespace UnityEngine
     /// Plain math: a point p of this transform's space is at position + rotation * (scale ⊙ p) in the world,
     /// with rotation and scale composed along the parents (scale component-wise).
     /// </summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -66,11 +65,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount { get { return _children.Count; } }
-
         public Transform GetChild(int index) { return _children[index]; }
-
-        public IEnumerator GetEnumerator() { return new List<Transform>(_children).GetEnumerator(); }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -87,8 +82,6 @@ namespace UnityEngine
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (ReferenceEquals(newParent, _parent)) return;
-            for (Transform t = newParent; t != null; t = t._parent)
-                if (ReferenceEquals(t, this)) throw new System.InvalidOperationException("A transform can't be its own ancestor");
 
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;

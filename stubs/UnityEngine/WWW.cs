@@ -1,5 +1,4 @@
 // Plain stand-in for the Unity engine, so that the game's scripts can run here.
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -10,31 +9,14 @@ namespace UnityEngine
     /// </summary>
     public class WWW : CustomYieldInstruction
     {
-        readonly byte[] _bytes = new byte[0];
+        readonly byte[] _bytes;
 
         public WWW(string url)
         {
-            const string scheme = "file://";
-            if (url == null || !url.StartsWith(scheme, StringComparison.OrdinalIgnoreCase))
-            {
-                error = "Only file:// urls are served by this stand-in: " + url;
-                return;
-            }
-            string path = url.Substring(scheme.Length);
-            try
-            {
-                _bytes = File.ReadAllBytes(path);
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
-            {
-                error = "Cannot read " + path + ": " + e.Message;
-            }
+            _bytes = File.ReadAllBytes(url.Substring("file://".Length));
         }
 
         public bool isDone { get { return true; } }
-
-        /// <summary>Null when the load worked.</summary>
-        public string error { get; private set; }
 
         public override bool keepWaiting { get { return !isDone; } }
 

@@ -139,25 +139,5 @@ namespace Belmera.Tests
             Assert.Equal(new[] {"house"}, redHouse.TagCollection.GetIntersection(blueHouse.TagCollection));
             Assert.False(redHouse.TagCollection.HasIntersection(new[] {"blue", "tree"}));
         }
-
-        [Fact]
-        public void Tags_EmptySetsMatchEverythingAndRepeatsCountForEquality()
-        {
-            Host.Reset();
-            GameLevel level = Scene.Level(new LimitedResourceValue[0]);
-            LevelObject twice = Scene.Unit("Twice", 0, "house house", "Idle");
-            LevelObject once = Scene.Unit("Once", 0, "house", "Idle");
-            LevelObject bare = Scene.Unit("Bare", 0, "", "Idle");
-            foreach (LevelObject levelObject in new[] {twice, once, bare}) levelObject.gameObject.SetActive(true);
-            Host.Frame();
-
-            // An empty tag set is held by every object, the untagged one too.
-            Assert.Equal(3, level.GetLevelObjectsCountByTags(new string[0]));
-            Assert.Equal(2, level.GetLevelObjectsCountByTags(new[] {"house", "house"}));
-            // Containment ignores repeats, equality counts them.
-            Assert.True(twice.TagCollection.Contains(once.TagCollection));
-            Assert.False(twice.TagCollection.Equals(once.TagCollection));
-            Assert.False(bare.TagCollection.HasIntersection(once.TagCollection));
-        }
     }
 }

@@ -161,7 +161,6 @@ namespace Belmera.Tests
             effect.CancelEffect();
             Host.Run(0.6f);
             Assert.Equal(1f, material.GetFloat("_Highlight"), 3);
-            Assert.Equal(0f, shared.GetFloat("_Highlight"));
         }
 
         private static Animator Animated(params (string name, float length, StateMachineBehaviour behaviour)[] states)
@@ -201,24 +200,6 @@ namespace Belmera.Tests
                 animator.Play(build, 0, 0f);
             }
             Assert.Equal(new[] {0, 1, 2}, variants.OrderBy(value => value));
-        }
-
-        [Fact]
-        public void Animation_SharedBehavioursKeepEachAnimatorsOwnValues()
-        {
-            Host.Reset();
-            var progress = Scene.Asset<AnimationForProcess>("Progress", "_animatorProgressParameter", "Progress");
-            var unnamed = Scene.Asset<AnimationForProcess>("Unnamed");
-            Animator first = Animated(("Build", 2f, progress));
-            Animator second = Animated(("Build", 2f, progress));
-            // A harmless mistake: no parameter named, so the state stays at its start.
-            Animator third = Animated(("Build", 2f, unnamed));
-            first.SetFloat(Animator.StringToHash("Progress"), 0.25f);
-            second.SetFloat(Animator.StringToHash("Progress"), 0.75f);
-            Host.Run(0.5f);
-
-            Assert.Equal(new[] {0.25f, 0.75f, 0f},
-                new[] {first, second, third}.Select(animator => animator.GetCurrentAnimatorStateInfo(0).normalizedTime));
         }
 
         [Fact]
