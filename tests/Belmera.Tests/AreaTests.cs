@@ -201,8 +201,15 @@ namespace Belmera.Tests
             Assert.False(task.IsTaskAvailable(sites[0]));
             Assert.Equal(new[] {(gold, 2)}, task.GetCurrentCosts(sites[1]).Select(c => (c.Resource, c.ResourceCount)));
             Assert.True(task.IsTaskAvailable(sites[1]));
+            // A second area over the same site keeps its own costs when the first one turns off.
+            var gate = Scene.Unit("Gate", 0, "area", "on");
+            Scene.Add<TaskCostModifierAreaComponent>(gate.gameObject, AreaState(0, "on", AbstractAreaComponentStateType.ObjectsInArea,
+                "site", 2f, "_additionalCosts[0]._resource", gold, "_additionalCosts[0]._resourceCount", 1));
+            gate.gameObject.SetActive(true);
+            Host.Run(0.1f);
             toll.CurrentStateName = "off";
             Assert.True(task.IsTaskAvailable(sites[0]));
+            Assert.Equal(new[] {(gold, 2), (gold, 1)}, task.GetCurrentCosts(sites[0]).Select(c => (c.Resource, c.ResourceCount)));
         }
 
         [Fact]

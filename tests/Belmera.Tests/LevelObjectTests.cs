@@ -63,6 +63,10 @@ namespace Belmera.Tests
             Host.Run(1.1f);
             Assert.Equal("grown", tree.CurrentStateName);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Grown"));
+            treeObject.SetActive(false);
+            treeObject.SetActive(true);
+            Host.Frame();
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Grown"));
 
             level.ModifyResourceCount(wood, 5);
             Host.Frame();
@@ -133,8 +137,13 @@ namespace Belmera.Tests
             var level = Scene.Level(new LimitedResourceValue[0], "_dialogs[0]._trigger", leftBuilt, "_dialogs[1]._trigger", noHouses);
             var houses = new[] {Scene.Unit("House1", 0, "house", "built", "ruin"), Scene.Unit("House2", 0, "house", "site", "built")};
             var shed = Scene.Unit("Shed", 0, "shed", "site");
-            foreach (var o in houses.Append(shed)) o.gameObject.SetActive(true);
+            // Its own trigger in exit mode waits for the tower to leave "built".
+            var tower = Scene.Unit("Tower", 0, "", "built", "ruin");
+            Scene.Set(tower, Transition(0, 0, Scene.Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_onExitFromThatStates", true,
+                "_targetType", TriggerWithLevelObjectType.TriggerOwner, "_targetLevelObjectState._levelObjectStateNames", new List<string> {"built"}), "ruin"));
+            foreach (var o in houses.Append(shed).Append(tower)) o.gameObject.SetActive(true);
             Host.Frame();
+            Assert.Equal("built", tower.CurrentStateName);
             var conditions = level.LevelConfig.Dialogs.ToArray();
 
             houses[1].CurrentStateName = "built";

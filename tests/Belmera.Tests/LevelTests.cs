@@ -251,8 +251,15 @@ namespace Belmera.Tests
                 "_winConditions[1]._trigger", Reaches(wood, "GreaterOrEqual", 10));
             Host.Frame();
             Assert.True(level.LevelConfig.WinConditions.First().IsComplete);
+            // The next scene's level, with the same config, is the only one to hear its conditions.
+            Object.Destroy(level.gameObject);
+            Host.Frame();
+            level = Scene.Make<GameLevel>("Level", "_levelConfig", level.LevelConfig);
+            var events = Scene.Listen<LevelEvent>();
+            Host.Frame();
             level.ModifyResourceCount(wood, 10);
             Assert.True(level.Complete);
+            Assert.Single(events, e => e.EventSubtype == LevelEventType.LevelComplete);
         }
 
         [Fact]

@@ -56,6 +56,12 @@ namespace Belmera.Tests
             Host.Run(0.15f);
             Assert.Equal(new[] {1, 2, 0}, Orders(lows.Append(nested).ToArray()));
             Assert.Equal(new[] {3, 4}, Orders(highs));
+
+            // Parts at the same height keep the order they were added in.
+            middle.transform.position = high.transform.position;
+            middle.SetActive(true);
+            Host.Run(0.15f);
+            Assert.Equal(new[] {3, 4, 5}, Orders(highs.Append(mid).ToArray()));
         }
 
         [Fact]

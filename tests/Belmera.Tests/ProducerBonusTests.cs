@@ -45,6 +45,14 @@ namespace Belmera.Tests
             Host.Run(2.2f);
             Assert.Equal(5f, level.GetResourceCount(wood));
             Assert.Equal(2, produced.Count);
+
+            // Sped up, production follows game time; slowed down, it keeps to real time.
+            Time.timeScale = 3f;
+            Host.Run(1f);
+            Assert.Equal(5, produced.Count);
+            Time.timeScale = 0.5f;
+            Host.Run(1f);
+            Assert.Equal(6, produced.Count);
         }
 
         [Fact]
@@ -129,6 +137,19 @@ namespace Belmera.Tests
             Assert.Empty(Flock());
             Host.Run(0.7f);
             Assert.Single(Flock());
+
+            // After a state with a nearest point, a state without one spawns at its positions again.
+            RoadTests.Triangle();
+            RoadTests.Point("Door", 4, 0, 0.3f, "Door");
+            RoadTests.Point("Home", 8, 0, 0.3f, "Base");
+            var stable = Fold("Stable", BaseProducerComponentStateType.ContinuousProducing, 1, "_nearestPointTag", "Door", "_basePointTag", "Base");
+            Scene.Set(stable, Scene.State(1, "stop", "_stateType", BaseProducerComponentStateType.ContinuousProducing, "_time", 1f,
+                "_positions", new[] {pen.transform}, "_objects[0]._producedObject", Sheep(), "_objects[0]._levelObjectStateName", "walk"));
+            Host.Run(1.2f);
+            Assert.Single(Flock(), s => s.transform.position.x == 4);
+            stable.LevelObject.CurrentStateName = "stop";
+            Host.Run(1.2f);
+            Assert.Equal(2, Flock().Count(s => s.transform.position.Equals(pen.transform.position)));
         }
 
         [Fact]
@@ -195,6 +216,13 @@ namespace Belmera.Tests
             activator.LevelObject.CurrentStateName = "stop";
             Assert.Empty(activator.ActiveBonuses);
             Assert.Empty(level.GetBonuses<Bonus>());
+
+            // A state left within the frame it was entered never completes its activation.
+            activator.LevelObject.CurrentStateName = "run";
+            activator.LevelObject.CurrentStateName = "stop";
+            Host.Frame();
+            Assert.Empty(level.GetBonuses<Bonus>());
+            Assert.Equal(6f, level.GetResourceCount(gold));
         }
 
         [Fact]
@@ -222,6 +250,8 @@ namespace Belmera.Tests
             activator.LevelObject.CurrentStateName = "stop";
             Assert.Single(level.GetBonuses<RunnerSpeedBonus>());
             Assert.Equal(new[] {BonusEventType.Activated}, events);
+            level.GetBonuses<RunnerSpeedBonus>().Single().Deactivate();
+            Assert.Empty(activator.ActiveBonuses);
         }
     }
 }

@@ -65,6 +65,10 @@ namespace Belmera.Tests
                 "_targetWaypointTag", "Goal", "_clearBackpackOnArrival", true);
             runner.gameObject.SetActive(true);
             runner.AddToBackpack(new[] {new ResourceValue {Resource = stone, Count = 3}});
+            // Stopped on the way and sent to the same point again, it runs on.
+            Host.Run(0.5f);
+            runner.LevelObject.CurrentStateName = "rest";
+            runner.LevelObject.CurrentStateName = "go";
 
             var highest = 0f;
             Assert.True(Host.RunUntil(() =>
@@ -76,8 +80,8 @@ namespace Belmera.Tests
             Assert.Equal(new Vector3(9.5f, 0, 0), runner.transform.position);
             Assert.Equal(4f, level.GetResourceCount(stone));
             Assert.True(runner.BackpackIsEmpty);
-            Assert.Equal(new[] {RunnerComponentEventType.StartRunning, RunnerComponentEventType.CompleteRunning,
-                RunnerComponentEventType.Idle}, events.Where(e => e != RunnerComponentEventType.Moved));
+            Assert.Equal(new[] {RunnerComponentEventType.StartRunning, RunnerComponentEventType.StartRunning,
+                RunnerComponentEventType.CompleteRunning, RunnerComponentEventType.Idle}, events.Where(e => e != RunnerComponentEventType.Moved));
         }
 
         [Fact]
@@ -139,6 +143,11 @@ namespace Belmera.Tests
             Assert.Equal(new Vector3(6, 1.5f, 0), toWell.transform.position);
             Assert.Contains("ToWell CompleteRunning", events);
             Assert.Equal(new[] {"WalledIn TargetWaypointNotFound"}, events.Where(e => e.StartsWith("WalledIn")));
+
+            // Two points that each cut the road once, near its two ends, are joined along it.
+            var gate = Point("Gate", -0.2f, 0, 0.5f);
+            var pen = Point("Pen", 5.8f, -0.4f, 0.5f);
+            Assert.Equal(5.2f, NavGraph.Instance.GetPath(gate.AffectedEdges, pen.AffectedEdges), 3);
         }
 
         /// <summary>A base in state "open" with its point tagged "Base" at x 9, turning "full" when its trigger counts enough units.</summary>

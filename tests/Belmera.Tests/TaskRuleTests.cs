@@ -168,8 +168,9 @@ namespace Belmera.Tests
         [InlineData(WorkStateType.WorkStartsWithSpecificWorkersCount, 1, false, 0.63f, 1.73f, 2f)]
         [InlineData(WorkStateType.WorkStartsWithoutWorkers, 0, false, -1f, 1.12f, 2f)]
         [InlineData(WorkStateType.WorkStartsWithOneWorker, 0, true, 0.63f, 1.23f, 3f)]
+        [InlineData(WorkStateType.WorkStartsWithOneWorker, 0, false, 0.7f, 2.4f, 4f, 3f)]
         public void Work_StartsAndProgressesByItsWorkStateTypeAndSpeedBonuses(WorkStateType type, int count, bool bonuses,
-            float startedAt, float completedAt, float food)
+            float startedAt, float completedAt, float food, float timeScale = 1f)
         {
             Host.Reset();
             var fruit = Scene.Asset<Resource>("Fruit");
@@ -190,6 +191,7 @@ namespace Belmera.Tests
             EventManager.Instance.AddEventListener<TaskInQueueEvent>(e => times[e.EventSubtype] = Time.time);
             Host.Run(0.1f);
 
+            Time.timeScale = timeScale;
             Scene.Click(bush);
             Host.Run(6);
             Assert.Equal(startedAt, times[TaskManagerEventType.TaskStarted], 0.02f);

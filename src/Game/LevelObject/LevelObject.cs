@@ -148,6 +148,8 @@ namespace Belmera.Game.LevelObject
                 // Rebind resets animators so a re-enabled object starts its animation fresh.
                 animator.Rebind();
             }
+            // Forgotten with the animators' state, so re-enabling plays the state's animation again.
+            _animatorStateName = null;
 
             if (_delayedEnableCoroutine != null)
             {

@@ -28,6 +28,11 @@ namespace Belmera.Game.LevelObject
             return new LevelObjectStateTriggerHandler(NeededCount, EventType, this);
         }
 
+        public override ITriggerHandler GetHandler(LevelObject levelObject)
+        {
+            return new LevelObjectStateTriggerHandler(NeededCount, EventType, this, levelObject);
+        }
+
         public override bool EventFitsConditions(LevelObjectEvent triggerEvent, TriggerHandler<LevelObjectEvent, LevelObjectEventType, LevelObject> triggerHandler)
         {
             // The state is read when the event is handled, not when it was dispatched.

@@ -555,7 +555,8 @@ namespace Belmera.Game.NavGraph
                     {
                         float distance = Mathf.Abs(tempPosition1 - tempPosition2);
 
-                        if (!(distance < minDistance))
+                        // -1 marks an unused slot, so a pair with one is no position pair.
+                        if (!(distance < minDistance) || tempPosition1 < 0 || tempPosition2 < 0)
                         {
                             continue;
                         }

@@ -45,6 +45,7 @@ namespace Belmera.Game.NavGraph
                 if (value == null)
                 {
                     _nextPoint = null;
+                    _destination = null;
                     return;
                 }
 

@@ -53,9 +53,8 @@ namespace Belmera.Game.Sorting
                 return -1 * modifier;
             }
 
-            // Equal heights also return -1, so two distinct parts at the same height each sort
-            // before the other; the order between them follows list position.
-            return -1 * modifier;
+            // Equal heights compare equal, so the order between them follows list position.
+            return 0;
         }
 
         /// <summary>

@@ -46,6 +46,8 @@ namespace Belmera.Game.LevelObject.Components
         /// LevelObject of this Component.
         /// </summary>
         public LevelObject LevelObject { get; private set; }
+
+        private Coroutine _activationCoroutine;
         
         /// <summary>
         /// MonoBehaviour Awake method.
@@ -172,8 +174,10 @@ namespace Belmera.Game.LevelObject.Components
             CurrentState = newState;
             ActivateCurrentState();
             // Completion is delayed until the end of the frame so that anything started this frame
-            // is ready before the state is finished.
-            StartCoroutine(DelayedActivation());
+            // is ready before the state is finished; a completion still pending for the state
+            // before is dropped.
+            StopActivation();
+            _activationCoroutine = StartCoroutine(DelayedActivation());
         }
 
         private IEnumerator DelayedActivation()
@@ -182,8 +186,17 @@ namespace Belmera.Game.LevelObject.Components
             OnActivationComplete();
         }
 
+        private void StopActivation()
+        {
+            if (_activationCoroutine != null)
+            {
+                StopCoroutine(_activationCoroutine);
+            }
+        }
+
         private void Deactivate()
         {
+            StopActivation();
             DeactivateCurrentState();
             Active = false;
             // The state is cleared last so that DeactivateCurrentState can still read it.

@@ -28,7 +28,8 @@ namespace Belmera.Game.LevelObject.Components.BonusActivator {
 
 		/// <summary>
 		/// Bonuses are activated only after activation completes; the listener is added last, so
-		/// deactivations before then are not seen.
+		/// deactivations before then are not seen. One left on by a state that kept its bonuses is
+		/// taken off first, so it is never added twice.
 		/// </summary>
 		protected override void OnActivationComplete() {
 			foreach (var bonus in CurrentState.Bonuses) {
@@ -44,16 +45,17 @@ namespace Belmera.Game.LevelObject.Components.BonusActivator {
 				new BonusActivatorComponentEvent(
 					BonusActivatorComponentEventType.BonusActivated, this));
 
+			SceneSingleton<EventManager>.Instance.RemoveEventListener<BonusEvent>(OnBonusEvent);
 			SceneSingleton<EventManager>.Instance.AddEventListener<BonusEvent>(OnBonusEvent);
 		}
 
 		protected override void DeactivateCurrentState() {
-			SceneSingleton<EventManager>.Instance?.RemoveEventListener<BonusEvent>(OnBonusEvent);
-
 			// Only the DeactivateWithComponent state turns its bonuses off; other states leave
-			// them running, and ActiveBonuses keeps them.
+			// them running, and ActiveBonuses keeps them and still hears them end.
 			if (CurrentState.StateType != BonusActivatorComponentStateType.DeactivateWithComponent)
 				return;
+
+			SceneSingleton<EventManager>.Instance?.RemoveEventListener<BonusEvent>(OnBonusEvent);
 
 			foreach (var bonus in ActiveBonuses) {
 				bonus.Deactivate();
@@ -71,11 +73,14 @@ namespace Belmera.Game.LevelObject.Components.BonusActivator {
 		/// ActiveBonuses.Count in step with the bonuses.
 		/// </summary>
 		private void OnBonusEvent(BonusEvent bonusEvent) {
-			if (CurrentState != null
-				&& ActiveBonuses.Contains(bonusEvent.Target)
+			if (ActiveBonuses.Contains(bonusEvent.Target)
 				&& bonusEvent.EventSubtype == BonusEventType.Deactivated) {
 				ActiveBonuses.Remove(bonusEvent.Target);
 			}
+		}
+
+		private void OnDestroy() {
+			SceneSingleton<EventManager>.Instance?.RemoveEventListener<BonusEvent>(OnBonusEvent);
 		}
 	}
 }

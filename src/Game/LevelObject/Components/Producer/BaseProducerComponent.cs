@@ -136,10 +136,11 @@ namespace Belmera.Game.LevelObject.Components.Producer
                 // a state appears.
                 if (CurrentState == null) continue;
 
-                // Time scale speeds production up but never slows it below real time. Example:
-                // Time 5, modifier 2, step 0.1 s at scale 1 gives 0.1 / 5 * 2 = 0.04 per tick, so
-                // about 2.5 s per cycle.
-                _progress += lastTime * (Time.timeScale > 1f ? Time.timeScale : 1f) / CurrentState.Time *
+                // Time scale speeds production up but never slows it below real time: the scaled
+                // step is turned back into real time below a scale of 1. Example: Time 5, modifier
+                // 2, step 0.1 s at scale 1 gives 0.1 / 5 * 2 = 0.04 per tick, so about 2.5 s per
+                // cycle.
+                _progress += lastTime / (Time.timeScale > 0f && Time.timeScale < 1f ? Time.timeScale : 1f) / CurrentState.Time *
                              SpeedModifier;
                 DispatchUpdateEvent();
 

@@ -27,14 +27,16 @@ namespace Belmera.Game.LevelObject.Components.TaskCostModifierArea
         }
 
         /// <summary>
-        /// Clears all costs on affected components, including ones added by other areas.
+        /// Takes back the costs this area added; those added by other areas stay.
         /// </summary>
         protected override void DeactivateCurrentState()
         {
             base.DeactivateCurrentState();
             
             foreach (var affectedComponent in AffectedComponents) {
-                affectedComponent.Clear();
+                foreach (var additionalCost in CurrentState.AdditionalCosts) {
+                    affectedComponent.AdditionalTaskCosts.Remove(additionalCost);
+                }
             }
         }
     }

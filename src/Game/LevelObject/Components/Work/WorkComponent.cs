@@ -290,8 +290,8 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         private System.Collections.IEnumerator PerformWork()
         {
-            // Progress advances about every 0.1 s of scaled time. Real elapsed time is used and
-            // then multiplied by timeScale above 1, so time slowed below 1 does not slow the work.
+            // Progress advances about every 0.1 s of scaled time. The scaled elapsed time is turned
+            // back into real time below a scale of 1, so time slowed below 1 does not slow the work.
             var wait = new WaitForSeconds(0.1f);
             _lastStepTime = Time.time;
             _workStarted = true;
@@ -304,7 +304,7 @@ namespace Belmera.Game.LevelObject.Components.Work
                 // Progress goes up by dt divided by WorkTime, times the worker speed and the site
                 // bonus. A WorkTime of 10 with both factors at 1 adds 0.01 per 0.1 s. A WorkTime
                 // of 0 gives infinity, which ends the loop at once.
-                WorkProgress += lastTime * (Time.timeScale > 1 ? Time.timeScale : 1) / CurrentState.WorkTime *
+                WorkProgress += lastTime / (Time.timeScale > 0 && Time.timeScale < 1 ? Time.timeScale : 1) / CurrentState.WorkTime *
                                 CurrentWorkSpeed() * _resultSpeedBonus;
 
                 UpdateAnimatorProgressParameter();

@@ -48,7 +48,10 @@ namespace Belmera.Game.LevelObject.Components.Producer.ObjectProducer
             _producedObjects.Clear();
 
             // The nearest tagged object becomes the spawn point; if the nearest has no
-            // NavGraphPoint, _outPosition ends up null and the Positions list is used.
+            // NavGraphPoint, or the state names no tag, _outPosition ends up null and the
+            // Positions list is used. Both points are looked up again for each state.
+            _outPosition = null;
+            _basePosition = null;
             if (!string.IsNullOrEmpty(CurrentState.NearestPointTag))
             {
                 var allObjects = GameObject.FindGameObjectsWithTag(CurrentState.NearestPointTag);
@@ -121,8 +124,9 @@ namespace Belmera.Game.LevelObject.Components.Producer.ObjectProducer
             var index = 0;
 
             // A path cost of float.MaxValue means no route from the spawn point to the base; the
-            // cycle is then reported as produced but spawns nothing, and starts again.
-            if (_outPosition != null &&
+            // cycle is then reported as produced but spawns nothing, and starts again. With no
+            // base there is nothing to reach.
+            if (_outPosition != null && _basePosition != null &&
                 SceneSingleton<NavGraph.NavGraph>.Instance.GetPath(_outPosition.AffectedEdges, _basePosition.AffectedEdges) >= float.MaxValue)
             {
                 SceneSingleton<EventManager>.Instance.DispatchEvent(new ObjectProducerEvent(
