@@ -7,7 +7,7 @@ namespace UnityEngine
     /// Loads a "file://" url at once (reading is synchronous here, so isDone is true from the start); it can
     /// be yielded. Images give textures of the size read from their PNG or JPEG header.
     /// </summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, System.IDisposable
     {
         readonly byte[] _bytes;
 
@@ -17,6 +17,9 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return true; } }
+
+        /// <summary>Nothing is held open here: the file was read whole at once.</summary>
+        public void Dispose() { }
 
         public override bool keepWaiting { get { return !isDone; } }
 

@@ -52,6 +52,7 @@ namespace Belmera.Tests
             Host.Reset();
             Application.streamingAssetsPath = Game();
             Application.systemLanguage = SystemLanguage.French;
+            var loaded = Scene.Listen((LocalizationEvent e) => LocalizationManager.Instance.GetString("title"));
             var title = Ui<LocalizedText>("_localizationKey", "title");
             var logo = Ui<LocalizedImage>("_localizationImageName", "logo.png");
             GameObject buttonObject = Scene.Object("Button");
@@ -63,6 +64,7 @@ namespace Belmera.Tests
             Host.Run(0.1f);
 
             Assert.Equal("Bonjour", title.GetComponent<Text>().text);
+            Assert.Equal("Bonjour", loaded.First());
             Image image = logo.GetComponent<Image>();
             Assert.NotNull(image.sprite);
             Assert.Equal(new Vector2(4, 2), image.sizeDelta);

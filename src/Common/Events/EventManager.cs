@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 
@@ -20,9 +21,10 @@ namespace Belmera.Common.Events
             if (!_delegates.ContainsKey(eventType)) 
                 _delegates.Add(eventType, null);
 
-            // Wraps the typed handler so it can be stored by event type; the wrapper is kept so
-            // the same one can later be removed.
-            _actions[eventDelegate] = y => eventDelegate(y as T);
+            // Wraps the typed handler so it can be stored by event type; the wrapper is kept, and
+            // used again when the handler is added twice, so the same one can later be removed.
+            if (!_actions.ContainsKey(eventDelegate))
+                _actions[eventDelegate] = y => eventDelegate(y as T);
             _delegates[eventType] += _actions[eventDelegate];
         }
 
@@ -35,6 +37,9 @@ namespace Belmera.Common.Events
             if (!_actions.ContainsKey(eventDelegate)) return;
 
             _delegates[eventType] -= _actions[eventDelegate];
+            // The wrapper is forgotten once the handler is no longer added at all.
+            if (_delegates[eventType]?.GetInvocationList().Contains(_actions[eventDelegate]) != true)
+                _actions.Remove(eventDelegate);
         }
 
         public void DispatchEvent(BaseEvent baseEvent)

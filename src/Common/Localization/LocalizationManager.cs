@@ -27,6 +27,8 @@ namespace Belmera.Common.Localization
             // With no locale file, _currentLocale stays null and GetString returns the key itself.
             if (localeLoaded == null) return;
             _currentLocale = localeLoaded.Item2;
+            // Sent only in play mode, once the locale is stored, so listeners can read the strings.
+            if (Application.isPlaying) EventManager.Instance.DispatchEvent(new LocalizationEvent(LocalizationEventType.StringsLoaded));
 
             StartCoroutine(LoadImages(
                 Directory.GetFiles(localeLoaded.Item1, "*.*")
@@ -92,10 +94,6 @@ namespace Belmera.Common.Localization
                 Debug.LogError("Duplicates found: " + duplicates);
             }
 
-            // The event is sent only in play mode, before the locale is stored, so listeners see
-            // _currentLocale still unset.
-            if (Application.isPlaying) EventManager.Instance.DispatchEvent(new LocalizationEvent(LocalizationEventType.StringsLoaded));
-
             return new Tuple<string, Locale>(localePath, new Locale(language, localeStrings));
         }
 
@@ -140,7 +138,13 @@ namespace Belmera.Common.Localization
 
             Tuple<string, Locale> localeLoaded = LoadLocale();
 
-            // localeLoaded is null when no locale.csv exists, so this line would then throw.
+            // Without locale.csv the editor look-ups find nothing.
+            if (localeLoaded == null)
+            {
+                loadedLocale = new Locale(SystemLanguage.Unknown, new Dictionary<string, string>());
+                return;
+            }
+
             loadedLocale = localeLoaded.Item2;
 
             LoadImagesInEditor(
@@ -162,8 +166,10 @@ namespace Belmera.Common.Localization
 
                 WWW localFile = new WWW("file://" + path);
 
-                // Reads the file synchronously without waiting, which works for local file paths.
+                // The editor has no coroutine to yield to, so it waits here for the local file.
+                while (!localFile.isDone) { }
                 Texture texture = localFile.texture;
+                localFile.Dispose();
                 Sprite sprite = Sprite.Create((Texture2D)texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
 
                 if (!loadedLocale.Images.ContainsKey(imageName)) loadedLocale.Images.Add(imageName, sprite);
@@ -191,6 +197,7 @@ namespace Belmera.Common.Localization
                 // The 1x1 size is a placeholder; LoadImageIntoTexture resizes it to the image.
                 Texture2D texture2D = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                 localFile.LoadImageIntoTexture(texture2D);
+                localFile.Dispose();
                 Sprite sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), Vector2.zero);
 
                 if (!_currentLocale.Images.ContainsKey(imageName)) _currentLocale.Images.Add(imageName, sprite);

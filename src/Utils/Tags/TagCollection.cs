@@ -30,9 +30,10 @@ namespace Belmera.Utils.Tags
         public int Count => _tags != null ? _tags.Count : 0;
         
         /// <summary>
-        /// Count compares raw list entries, repeats included, while Contains ignores repeats.
+        /// Count compares raw list entries, repeats included, while the labels are compared both
+        /// ways as sets.
         /// </summary>
-        public bool Equals(ITagCollection other) => other != null && other.Count == Count && Contains(other);
+        public bool Equals(ITagCollection other) => other != null && other.Count == Count && Contains(other) && !_tags.Except(other).Any();
         public IEnumerator<string> GetEnumerator() => _tags.GetEnumerator();
 
         public override bool Equals(object obj)
