@@ -49,19 +49,19 @@ namespace Belmera.Common.Events
             // Events of a type with no listeners are dropped, not queued.
             if (_delegates.ContainsKey(eventType) && _delegates[eventType] != null)
             {
-                _eventsStack.Enqueue(baseEvent);
+                _eventQueue.Enqueue(baseEvent);
             }
 
             // Only the outer call drains the queue; calls made inside a handler just enqueue.
-            if (_eventsStack.Count != 1 || _eventsStack.Peek() != baseEvent) return;
+            if (_eventQueue.Count != 1 || _eventQueue.Peek() != baseEvent) return;
 
-            while (_eventsStack.Count > 0)
+            while (_eventQueue.Count > 0)
             {
-                BaseEvent events = _eventsStack.Peek();
+                BaseEvent queuedEvent = _eventQueue.Peek();
                 // Looks up by exact runtime type, so a listener for a base event type does not get
                 // derived events.
-                _delegates[events.GetType()]?.Invoke(events);
-                _eventsStack.Dequeue();
+                _delegates[queuedEvent.GetType()]?.Invoke(queuedEvent);
+                _eventQueue.Dequeue();
             }
         }
 
@@ -71,13 +71,13 @@ namespace Belmera.Common.Events
         private Dictionary<Type, Action<BaseEvent>> _delegates;
 
         private Coroutine _eventsCoroutine;
-        private Queue<BaseEvent> _eventsStack;
+        private Queue<BaseEvent> _eventQueue;
 
         protected override void Init()
         {
             _actions = new Dictionary<Delegate, Action<BaseEvent>>();
             _delegates = new Dictionary<Type, Action<BaseEvent>>();
-            _eventsStack = new Queue<BaseEvent>();
+            _eventQueue = new Queue<BaseEvent>();
         }
 
         #endregion

@@ -12,14 +12,14 @@ namespace Belmera.Core.Events
         /// The empty default delegate means Dispatch never meets a null event, even with no
         /// listeners.
         /// </summary>
-        private static event Action<TType, TDispatcher> Action =
+        private static event Action<TType, TDispatcher> Dispatched =
             (TType type, TDispatcher dispatcher) => { };
 
         public static void AddListener(
             EventHandlerBehaviour handler,
             Action<TType, TDispatcher> listener)
         {
-            Action += listener;
+            Dispatched += listener;
             // When the handler is destroyed the listener is unsubscribed, so the static event
             // keeps no references to dead objects.
             handler.ClearListeners += () => RemoveListener(listener);
@@ -29,13 +29,13 @@ namespace Belmera.Core.Events
             Action<TType, TDispatcher> listener)
         {
             Debug.Log("Remove listener");
-            Action -= listener;
+            Dispatched -= listener;
         }
 
         protected void Dispatch(TType type)
         {
             // The cast holds because TDispatcher is constrained to the deriving type itself.
-            Action(type, (TDispatcher) this);
+            Dispatched(type, (TDispatcher) this);
         }
     }
 }
