@@ -31,12 +31,12 @@ namespace Belmera.Common.Effects
 
             // The child object shares this object's position and sorting, so the old sprite sits
             // directly over the new one.
-            GameObject self = new GameObject("FadeEffect");
-            self.transform.SetParent(transform, false);
-            self.transform.position = transform.position;
-            self.SetActive(false);
+            GameObject effectObject = new GameObject("FadeEffect");
+            effectObject.transform.SetParent(transform, false);
+            effectObject.transform.position = transform.position;
+            effectObject.SetActive(false);
 
-            _effectRenderer = self.AddComponent<SpriteRenderer>();
+            _effectRenderer = effectObject.AddComponent<SpriteRenderer>();
             _effectRenderer.sortingLayerName = _originalRenderer.sortingLayerName;
             _effectRenderer.sortingOrder = _originalRenderer.sortingOrder;
         }

@@ -168,9 +168,9 @@ namespace Belmera.Common.Localization
 
                 // The editor has no coroutine to yield to, so it waits here for the local file.
                 while (!localFile.isDone) { }
-                Texture texture = localFile.texture;
+                Texture2D texture = localFile.texture;
                 localFile.Dispose();
-                Sprite sprite = Sprite.Create((Texture2D)texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
+                Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
 
                 if (!loadedLocale.Images.ContainsKey(imageName)) loadedLocale.Images.Add(imageName, sprite);
             }
@@ -220,8 +220,7 @@ namespace Belmera.Common.Localization
             // Returns the key itself when it has no translation, so missing entries show as keys
             // rather than as empty text.
             if (_currentLocale == null || string.IsNullOrEmpty(key)|| !_currentLocale.Strings.ContainsKey(key)) return key;
-            var str = _currentLocale.Strings[key];
-            return str;
+            return _currentLocale.Strings[key];
         }
         
         #endregion

@@ -67,10 +67,9 @@ namespace Belmera.Common.UI
             // Sprite swap is forced so the three localized sprites are actually shown for the
             // button states.
             button.transition = Selectable.Transition.SpriteSwap;
-            SpriteState spriteState = new SpriteState();
             // Starts from the button's existing sprite state so that any state not set below keeps
             // its value.
-            spriteState = button.spriteState;
+            SpriteState spriteState = button.spriteState;
 
             // Outside play mode there is no manager instance or event system, so sprites are read
             // through the editor lookup and no listener is added.
