@@ -561,10 +561,9 @@ namespace Belmera.Game.NavGraph
                             continue;
                         }
 
-                        float tempPosition21 = tempPosition2;
                         // A pair is rejected when any obstacle lies strictly between its two
                         // positions.
-                        if (_obstacles.Any(o => (o > tempPosition1 && o < tempPosition21) || (o < tempPosition1 && o > tempPosition21)))
+                        if (_obstacles.Any(o => (o > tempPosition1 && o < tempPosition2) || (o < tempPosition1 && o > tempPosition2)))
                         {
                             continue;
                         }

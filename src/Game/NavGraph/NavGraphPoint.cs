@@ -35,14 +35,12 @@ namespace Belmera.Game.NavGraph
 
         private void OnEnable()
         {
-            NavGraph navGraph = NavGraph.Instance;
-            navGraph?.AddPoint(this);
+            NavGraph.Instance?.AddPoint(this);
         }
 
         private void OnDisable()
         {
-            NavGraph navGraph = NavGraph.Instance;
-            navGraph?.RemovePoint(this);
+            NavGraph.Instance?.RemovePoint(this);
         }
 
         private void Update()

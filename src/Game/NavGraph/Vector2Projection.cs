@@ -16,24 +16,24 @@ namespace Belmera.Game.NavGraph
         /// <returns>projected by point line</returns>
         public static Vector2 ProjectOnLineSegment(this Vector2 point, Vector2 linePoint1, Vector2 linePoint2)
         {
-            var vector = linePoint2 - linePoint1;
-            var vector2 = point - linePoint1;
-            var vector3 = vector.normalized;
+            var segment = linePoint2 - linePoint1;
+            var toPoint = point - linePoint1;
+            var direction = segment.normalized;
             // Projection of the point onto the infinite line through both points. A zero-length
             // segment gives a zero direction and returns linePoint1.
-            var vector4 = linePoint1 + vector3 * Vector2.Dot(vector2, vector3);
-            var num = Vector2.Dot(vector2, vector);
+            var projection = linePoint1 + direction * Vector2.Dot(toPoint, direction);
+            var alongSegment = Vector2.Dot(toPoint, segment);
             // If the point lies behind linePoint1, clamp to it. Example: segment (0,0)-(2,0) with
             // point (-1,3) gives (0,0).
-            if (num <= 0f)
+            if (alongSegment <= 0f)
 			{
 				return linePoint1;
 			}
             // Within the segment length the projection is kept, e.g. point (1,3) gives (1,0).
             // Point (5,1) gives 25 > 4, so it clamps to linePoint2.
-            if ((vector4 - linePoint1).sqrMagnitude <= vector.sqrMagnitude)
+            if ((projection - linePoint1).sqrMagnitude <= segment.sqrMagnitude)
 			{
-                return vector4;
+                return projection;
 			}
 			return linePoint2;
 		}

@@ -32,7 +32,7 @@ namespace Belmera.Game.TaskManagement
             IsComplete = false;
             EventManager.Instance.AddEventListener<ResourceValueEvent>(OnResourceValueEvent);
             EventManager.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
-            EventManager.Instance.AddEventListener<NavGraphEvent>(OnWorkWaypointEvent);
+            EventManager.Instance.AddEventListener<NavGraphEvent>(OnNavGraphEvent);
             // Checks at once so that a task that is already affordable completes without waiting
             // for an event.
             CheckTrigger();
@@ -44,7 +44,7 @@ namespace Belmera.Game.TaskManagement
             // shutdown.
             EventManager.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceValueEvent);
             EventManager.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
-            EventManager.Instance?.RemoveEventListener<NavGraphEvent>(OnWorkWaypointEvent);
+            EventManager.Instance?.RemoveEventListener<NavGraphEvent>(OnNavGraphEvent);
         }
         
         private void OnResourceValueEvent(ResourceValueEvent resourceValueEvent)
@@ -65,7 +65,7 @@ namespace Belmera.Game.TaskManagement
             CheckTrigger();
         }
 
-        private void OnWorkWaypointEvent(NavGraphEvent workWaypointComponentEvent)
+        private void OnNavGraphEvent(NavGraphEvent navGraphEvent)
         {
             CheckTrigger();
         }
