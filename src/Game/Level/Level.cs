@@ -383,11 +383,11 @@ namespace Belmera.Game.Level {
         /// <summary>
         /// Counts objects whose tag collection matches the whole tag set passed in.
         /// </summary>
-        public int GetLevelObjectsCountByTags(IEnumerable<string> tag) {
+        public int GetLevelObjectsCountByTags(IEnumerable<string> tags) {
             var count = 0;
 
             foreach (var levelObject in _levelObjects) {
-                if (levelObject.TagCollection.Contains(tag)) {
+                if (levelObject.TagCollection.Contains(tags)) {
                     count++;
                 }
             }
@@ -395,9 +395,9 @@ namespace Belmera.Game.Level {
             return count;
         }
 
-        public LevelObject.LevelObject GetLevelObjectByTags(IEnumerable<string> tag) {
+        public LevelObject.LevelObject GetLevelObjectByTags(IEnumerable<string> tags) {
             foreach (var levelObject in _levelObjects) {
-                if (levelObject.TagCollection.Contains(tag)) {
+                if (levelObject.TagCollection.Contains(tags)) {
                     return levelObject;
                 }
             }
@@ -409,11 +409,11 @@ namespace Belmera.Game.Level {
         /// The caller's list is cleared first and then refilled, so the caller can reuse one list
         /// without new allocations.
         /// </summary>
-        public void GetLevelObjectsByTags(IEnumerable<string> tag, ref List<LevelObject.LevelObject> collection) {
+        public void GetLevelObjectsByTags(IEnumerable<string> tags, ref List<LevelObject.LevelObject> collection) {
             collection.Clear();
 
             foreach (var levelObject in _levelObjects) {
-                if (levelObject.TagCollection.Contains(tag)) {
+                if (levelObject.TagCollection.Contains(tags)) {
                     collection.Add(levelObject);
                 }
             }

@@ -102,14 +102,14 @@ namespace Belmera.Game.LevelObject.Components.Runner
                     // a path cost of float.MaxValue means unreachable.
                     foreach (var gameObject in objectsWithTag)
                     {
-                        var useAbleObject = gameObject.GetComponent<NavGraphPoint>();
-                        if (useAbleObject == null) continue;
+                        var navGraphPoint = gameObject.GetComponent<NavGraphPoint>();
+                        if (navGraphPoint == null) continue;
                         
-                        var path = SceneSingleton<NavGraph.NavGraph>.Instance.GetPath(_agent, useAbleObject.AffectedEdges);
+                        var pathCost = SceneSingleton<NavGraph.NavGraph>.Instance.GetPath(_agent, navGraphPoint.AffectedEdges);
                         
-                        if (path >= float.MaxValue) continue;
+                        if (pathCost >= float.MaxValue) continue;
                         
-                        _agent.Destination = useAbleObject.AffectedEdges;
+                        _agent.Destination = navGraphPoint.AffectedEdges;
                         hasSuitablePoint = true;
                         _running = true;
                         break;

@@ -11,26 +11,26 @@ namespace Belmera.Game.LevelObject.Components.StatedGameObjects
         /// Objects in several states are shown or hidden by whichever state changes last.
         /// </summary>
         protected override void ActivateCurrentState() {
-            AddCurrentStatePoints();
+            ActivateCurrentStateGameObjects();
         }
 
         protected override void OnActivationComplete() {
         }
 
         protected override void DeactivateCurrentState() {
-            RemoveCurrentStatePoints();
+            DeactivateCurrentStateGameObjects();
         }
 
-        private void AddCurrentStatePoints() {
+        private void ActivateCurrentStateGameObjects() {
             // A null entry in the state's list throws here.
-            foreach (GameObject t in CurrentState.GameObjects) {
-                t.SetActive(true);
+            foreach (GameObject stateGameObject in CurrentState.GameObjects) {
+                stateGameObject.SetActive(true);
             }
         }
 
-        private void RemoveCurrentStatePoints() {
-            foreach (GameObject t in CurrentState.GameObjects) {
-                t.SetActive(false);
+        private void DeactivateCurrentStateGameObjects() {
+            foreach (GameObject stateGameObject in CurrentState.GameObjects) {
+                stateGameObject.SetActive(false);
             }
         }
     }

@@ -75,15 +75,15 @@ namespace Belmera.Game.LevelObject.Components.Work
 
             foreach (var waypoint in workpoints)
             {
-                var distTemp = SceneSingleton<NavGraph.NavGraph>.Instance.GetPath(fromEdges, waypoint.AffectedEdges,
+                var distance = SceneSingleton<NavGraph.NavGraph>.Instance.GetPath(fromEdges, waypoint.AffectedEdges,
                     null, allowBlocked);
 
                 // Ties keep the earlier point, so the order of the points decides between equal
                 // distances.
-                if (distTemp >= result)
+                if (distance >= result)
                     continue;
 
-                result = distTemp;
+                result = distance;
                 resultPoint = waypoint;
             }
 

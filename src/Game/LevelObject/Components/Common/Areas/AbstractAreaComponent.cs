@@ -152,10 +152,9 @@ namespace Belmera.Game.LevelObject.Components.Common.Areas {
 		/// point exactly on the radius is outside. With no areas every point is outside.
 		/// </summary>
 		private bool PointIsInAreas(Vector3 point) {
-			var result = CurrentState.Areas.Any(area =>
+			return CurrentState.Areas.Any(area =>
 				Vector3.Distance(point, transform.rotation * area.AreaCenter + transform.position)
 				< area.AreaRadius);
-			return result;
 		}
 	}
 }
