@@ -79,7 +79,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One frame; see shared/engine.md for the order of its steps.</summary>
+        /// <summary>One frame: the steps numbered below, in order.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
         {
             // 1. time

@@ -32,7 +32,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job17_HealthClickDamageAndHealthArea()
+        public void HealthClickDamageAndHealthArea()
         {
             Host.Reset();
             var level = Scene.Level(new LimitedResourceValue[0]);
@@ -135,7 +135,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job18_VisibilityAreaHidesObjectsInside()
+        public void VisibilityAreaHidesObjectsInside()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -182,7 +182,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job19_TaskCostAreaAddsCostsToObjectsInside()
+        public void TaskCostAreaAddsCostsToObjectsInside()
         {
             Host.Reset();
             var gold = Scene.Asset<Resource>("Gold");
@@ -213,7 +213,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job20_ResourceLimitModifierRaisesLimitForGood()
+        public void ResourceLimitModifierRaisesLimitForGood()
         {
             Host.Reset();
             var gold = Scene.Asset<Resource>("Gold");

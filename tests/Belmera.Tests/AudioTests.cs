@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Belmera.Tests
 {
-    /// <summary>Job 26: AudioManager and SceneMusic.</summary>
+    /// <summary>AudioManager and SceneMusic.</summary>
     public class AudioTests
     {
         private static AudioClip Clip(string name, float seconds)
@@ -20,7 +20,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job26_SceneMusicStartsAndFadesToTheNextTrack()
+        public void SceneMusicStartsAndFadesToTheNextTrack()
         {
             Host.Reset();
             ProfileManager.Instance.GetActiveProfile<PlayerProfile>().MusicVolume = 0.5f;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Belmera.Tests
 {
-    /// <summary>Jobs 25 (events) and 31 (tags).</summary>
+    /// <summary>Events and tags.</summary>
     public class CoreTests
     {
         private enum Kind { One, Two }
@@ -32,7 +32,7 @@ namespace Belmera.Tests
 
         private enum DoorEventType { Opened }
 
-        /// <summary>A calling script's dispatcher, as gaps.md D says.</summary>
+        /// <summary>A calling script's dispatcher; the game itself has no subclass.</summary>
         private class Door : EventDispatcherBehaviour<DoorEventType, Door>
         {
             public void Open() { Dispatch(DoorEventType.Opened); }
@@ -41,7 +41,7 @@ namespace Belmera.Tests
         private class Watcher : EventHandlerBehaviour { }
 
         [Fact]
-        public void Job25_EventsRaisedInAHandlerRunAfterItInOrder()
+        public void EventsRaisedInAHandlerRunAfterItInOrder()
         {
             Host.Reset();
             var log = new List<string>();
@@ -100,7 +100,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job25_DispatcherForgetsTheListenersOfADestroyedHandler()
+        public void DispatcherForgetsTheListenersOfADestroyedHandler()
         {
             Host.Reset();
             var log = new List<string>();
@@ -119,7 +119,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job31_LevelFindsObjectsByTagsAndCollectionsCompare()
+        public void LevelFindsObjectsByTagsAndCollectionsCompare()
         {
             Host.Reset();
             GameLevel level = Scene.Level(new LimitedResourceValue[0]);

@@ -36,7 +36,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job08_States_AnimationTransitionReplaceAndDestroy()
+        public void States_AnimationTransitionReplaceAndDestroy()
         {
             Host.Reset();
             var wood = Scene.Asset<Resource>("Wood");
@@ -82,7 +82,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job08_GetStateNameAfterTask_PicksTheTransitionOfTheTask()
+        public void GetStateNameAfterTask_PicksTheTransitionOfTheTask()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -103,7 +103,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job09_Triggers_CountTaggedObjectsEnteringAState()
+        public void Triggers_CountTaggedObjectsEnteringAState()
         {
             Host.Reset();
             var builtHouses = Scene.Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, "_neededCount", 2,

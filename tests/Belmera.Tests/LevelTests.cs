@@ -14,7 +14,7 @@ namespace Belmera.Tests
     public class LevelTests
     {
         [Fact]
-        public void Job01_LevelFlow_StartPauseAndTimeBonuses()
+        public void LevelFlow_StartPauseAndTimeBonuses()
         {
             Host.Reset();
             var level = Scene.Level(new LimitedResourceValue[0]);
@@ -43,7 +43,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job02_LevelResources_ClampLimitsAliasesFreezeAndProfile()
+        public void LevelResources_ClampLimitsAliasesFreezeAndProfile()
         {
             Host.Reset();
             var wood = Scene.Asset<Resource>("Wood");
@@ -92,7 +92,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job03_WinningAndLosing_AllWinConditionsWithCancel()
+        public void WinningAndLosing_AllWinConditionsWithCancel()
         {
             Host.Reset();
             var wood = Scene.Asset<Resource>("Wood");
@@ -140,7 +140,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job04_MouseOnTheLevel_HandlerUnderCursorGetsEvents()
+        public void MouseOnTheLevel_HandlerUnderCursorGetsEvents()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -166,7 +166,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job05_Cheats_MenuKeysAndSpeed()
+        public void Cheats_MenuKeysAndSpeed()
         {
             Host.Reset();
             var wood = Scene.Asset<Resource>("Wood");
@@ -206,7 +206,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job06_TimingOverlay_ProducerTimesAndSummary()
+        public void TimingOverlay_ProducerTimesAndSummary()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -228,7 +228,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job07_CameraCentring_ShiftsForAspect()
+        public void CameraCentring_ShiftsForAspect()
         {
             Host.Reset();
             var cameraObject = Scene.Object("Main Camera", 0, 3, "MainCamera");

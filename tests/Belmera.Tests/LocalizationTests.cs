@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Belmera.Tests
 {
-    /// <summary>Job 27: locale folders written into a temp dir, pointed at by Application.streamingAssetsPath.</summary>
+    /// <summary>Locale folders written into a temp dir, pointed at by Application.streamingAssetsPath.</summary>
     public class LocalizationTests
     {
         /// <summary>A 4x2 PNG picture.</summary>
@@ -33,7 +33,7 @@ namespace Belmera.Tests
 
         private static string Game()
         {
-            return Locales("belmera-issue8-locale",
+            return Locales("belmera-locale",
                 "English", "title;Hello\nhint;Line one\\nLine two\ntitle;Again\n;orphan\nno separator\n",
                 "French", "title;Bonjour\n");
         }
@@ -47,7 +47,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job27_TextImageAndButtonShowTheSystemLanguage()
+        public void TextImageAndButtonShowTheSystemLanguage()
         {
             Host.Reset();
             Application.streamingAssetsPath = Game();
@@ -101,11 +101,11 @@ namespace Belmera.Tests
             Assert.Contains("Duplicates found: title;", errors.ToString());
 
             Host.Reset();
-            Application.streamingAssetsPath = Locales("belmera-issue8-default", "Default", "title;Plain\n");
+            Application.streamingAssetsPath = Locales("belmera-default", "Default", "title;Plain\n");
             Assert.Equal("Plain", LocalizationManager.Instance.GetString("title"));
 
             Host.Reset();
-            Application.streamingAssetsPath = Path.Combine(Path.GetTempPath(), "belmera-issue8-none");
+            Application.streamingAssetsPath = Path.Combine(Path.GetTempPath(), "belmera-none");
             Assert.Equal("title", LocalizationManager.Instance.GetString("title"));
             Assert.Null(LocalizationManager.Instance.GetImage("logo.png"));
         }

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Belmera.Tests
 {
-    /// <summary>Jobs 28 (sorting), 29 (sprite effects), 30 (animator behaviours), 32 (editor gizmos).</summary>
+    /// <summary>Sorting, sprite effects, animator behaviours and editor gizmos.</summary>
     public class PresentationTests
     {
         private static SpriteRenderer Sprite(GameObject parent, string layer, int order = 0)
@@ -28,7 +28,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job28_SorterOrdersPartsByHeight()
+        public void SorterOrdersPartsByHeight()
         {
             Host.Reset();
             GameObject low = Scene.Object("Low", 0, 0);
@@ -105,7 +105,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job29_SpriteFadeEffectCrossfadesASpriteChange()
+        public void SpriteFadeEffectCrossfadesASpriteChange()
         {
             Host.Reset();
             Sprite closed = Picture(1);
@@ -147,7 +147,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job29_SpriteHighlightEffectRaisesAndLowersItsOwnMaterial()
+        public void SpriteHighlightEffectRaisesAndLowersItsOwnMaterial()
         {
             Host.Reset();
             GameObject gameObject = Scene.Object("Highlighted");
@@ -180,7 +180,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job30_ProgressDrivesTheStateAndEntryPicksARandomVariant()
+        public void ProgressDrivesTheStateAndEntryPicksARandomVariant()
         {
             Host.Reset();
             Random.InitState(30);
@@ -209,7 +209,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job32_NavGraphAndPointsDrawGizmosInTheSettingsColors()
+        public void NavGraphAndPointsDrawGizmosInTheSettingsColors()
         {
             Host.Reset();
             var road = new Color(0, 1, 0);

@@ -31,7 +31,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job14_ResourceProducerAddsItsValuesEveryCycle()
+        public void ResourceProducerAddsItsValuesEveryCycle()
         {
             Host.Reset();
             var wood = Scene.Asset<Resource>("Wood");
@@ -121,7 +121,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job15_ObjectProducerSpawnsAtItsPositionAndWaitsUntilTheObjectIsGone()
+        public void ObjectProducerSpawnsAtItsPositionAndWaitsUntilTheObjectIsGone()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -194,7 +194,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job16_BonusActivatorPaysForItsBonusesWhichEndAfterTheirDurationOrWithTheState()
+        public void BonusActivatorPaysForItsBonusesWhichEndAfterTheirDurationOrWithTheState()
         {
             Host.Reset();
             var gold = Scene.Asset<Resource>("Gold");

@@ -52,7 +52,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job11_RunnerDetoursAroundRockToTaggedPointAndUnloadsBackpack()
+        public void RunnerDetoursAroundRockToTaggedPointAndUnloadsBackpack()
         {
             Host.Reset();
             var stone = Scene.Asset<Resource>("Stone");
@@ -168,7 +168,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job12_UnitsBaseCountsRunnersIdleAtItForItsTrigger()
+        public void UnitsBaseCountsRunnersIdleAtItForItsTrigger()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -237,7 +237,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job13_WaypointSeekerFindsObjectWithTargetTagWithinItsRadius()
+        public void WaypointSeekerFindsObjectWithTargetTagWithinItsRadius()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);

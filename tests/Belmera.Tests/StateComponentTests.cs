@@ -24,7 +24,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job21_StatedGameObjectsFollowTheState()
+        public void StatedGameObjectsFollowTheState()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -63,7 +63,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job22_TweenMovesTheObjectAndReportsStartAndComplete()
+        public void TweenMovesTheObjectAndReportsStartAndComplete()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -107,7 +107,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job23_TooltipAndUIElementPositionsPerState()
+        public void TooltipAndUIElementPositionsPerState()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);
@@ -138,7 +138,7 @@ namespace Belmera.Tests
         }
 
         [Fact]
-        public void Job24_AudioPlaysStateSoundsAndStopsInterruptibleOrLoopingOnLeaving()
+        public void AudioPlaysStateSoundsAndStopsInterruptibleOrLoopingOnLeaving()
         {
             Host.Reset();
             Scene.Level(new LimitedResourceValue[0]);

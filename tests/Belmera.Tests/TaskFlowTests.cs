@@ -11,7 +11,7 @@ namespace Belmera.Tests
     public class TaskFlowTests
     {
         [Fact]
-        public void Job10_ClickedTaskIsWorkedItsFoodCarriedToTheBaseAndTheSiteRegrows()
+        public void ClickedTaskIsWorkedItsFoodCarriedToTheBaseAndTheSiteRegrows()
         {
             Host.Reset();
             var (bush, _, food) = Example.Program.BuildLevel(2);

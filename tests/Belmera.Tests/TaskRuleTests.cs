@@ -152,10 +152,9 @@ namespace Belmera.Tests
         {
             var prefab = Host.CreatePrefab("Like");
             Scene.Add<LevelObject>(prefab, "_tagCollection._tags", tag == null ? new List<string>() : new List<string> {tag});
-            var bonus = Scene.Asset<T>(typeof(T).Name, new object[] {"_type", BonusType.Endless,
+            return Scene.Asset<T>(typeof(T).Name, new object[] {"_type", BonusType.Endless,
                 "_affectedLevelObjects[0]._targetGameObject", prefab,
                 "_affectedLevelObjects[0]._levelObjectStatesList._levelObjectStateNames", new List<string> {state}}.Concat(fields).ToArray());
-            return bonus;
         }
 
         /// <summary>
